@@ -372,7 +372,7 @@ public class GameInitializeEntry_InitApp : GameInitializeEntryBase
 
         // Waits for any end state; any state other than Complete is treated as failure.
         while (downloader.State == AssetBundleDownloader.States.Downloading ||
-               downloader.State == AssetBundleDownloader.States.BeforeDownload)
+               downloader.State == AssetBundleDownloader.States.Initialized)
         {
             yield return null;
         }

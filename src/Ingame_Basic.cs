@@ -2777,7 +2777,7 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 			monsterInfo.dropItemInfo = new DropItemInfo(actionResult.monsterDropItems, (int) actionResult.monsterRandomDropCount);
 			monsterInfo.health = actionResult.monsterHealth;
 			monsterInfo.maxHealth = actionResult.monsterMaxHealth;
-			monsterInfo.monsterClass = (MonsterClass) actionResult.monsterClass;
+			monsterInfo.monsterClass = (int) actionResult.monsterClass;
 
 			var enemy = new BattleUserInfo(monsterInfo);
 			BattleManager.Instance.UpdateEnemy(enemy);

@@ -233,7 +233,7 @@ public class Lobby_Product_Manager : MonoBehaviourInstance<Lobby_Product_Manager
         if (IsExistPromotion(product.productId))
         {
             promotion = GetSaleProduct(product.productId);
-            need = promotion.salePrice;
+            need = (int) promotion.salePrice;
         }
 
         // 보석 검사

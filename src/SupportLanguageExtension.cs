@@ -23,7 +23,7 @@ public static class SupportLanguageExtension {
 		}
 	}
 
-	public static string FromAppLanguage(SupportLanguage language) {
+	public static string FromAppLanguage(this SupportLanguage language) {
 		switch(language) {
 		case SupportLanguage.English:
 			return "en";

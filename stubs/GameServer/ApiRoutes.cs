@@ -1,0 +1,12 @@
+// Stand-in game server: routes (see ServerHost).
+using Microsoft.AspNetCore.Builder;
+
+namespace GameServer
+{
+    public static class ApiRoutes
+    {
+        public static void Map(WebApplication app, ServerState state)
+        {
+        }
+    }
+}
