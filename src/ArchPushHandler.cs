@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using BlackSurvival.Extensions;
 
 public class ArchPushHandler : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Newtonsoft.Json;
-using BlackSurvival.Extensions;
 
 public class ArchPushHandler_Android : ArchPushHandler, IPushHandler
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Newtonsoft.Json;
-using BlackSurvival.Extensions;
 
 public class ArchPushHandler_Ios : ArchPushHandler, IPushHandler
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using BlackSurvival.Helper;
 using UnityEngine;
 
 public class Lobby_Fade : MonoBehaviourInstance<Lobby_Fade> {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Security.Cryptography;
 using BestHTTP.WebSocket;
 using BlackSurvival.Model;
-using BlackSurvival.StaticVal;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Unibill;

@@ -502,8 +502,7 @@ public class Lobby_Setting_Main : Lobby_Panel_Parent
 		
 	public void ValidationInitRandomCode()
 	{
-		// The typed input is compared with this literal string.
-		if (PopUpControl.inst.GetInputValue ().Equals ("PopUpControl.inst.randomCode"))
+		if (PopUpControl.inst.GetInputValue ().Equals (PopUpControl.inst.randomCode))
 		{
 			MonoBehaviourInstance<Lobby_Request_Manager>.Instance.SetUserInit(() => {
 				RemoveUserNum();

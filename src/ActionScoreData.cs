@@ -1,0 +1,5 @@
+public class ActionScoreData
+{
+    public int navigatorType;
+    public int actionScore;
+}

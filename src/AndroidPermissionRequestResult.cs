@@ -1,0 +1,4 @@
+public class AndroidPermissionRequestResult
+{
+    public ArchAndroidPermissions.StatusResponse Status;
+}

@@ -1,0 +1,5 @@
+public enum BackKeyStatus
+{
+    NONE,
+    CLOSE,
+}

@@ -1,0 +1,8 @@
+namespace BlackSurvival.Model
+{
+    public class BattleRecord
+    {
+        public int rank;
+        public int killCount;
+    }
+}

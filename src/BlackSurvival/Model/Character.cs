@@ -1,0 +1,7 @@
+namespace BlackSurvival.Model
+{
+    public class Character
+    {
+        public int characterClass;
+    }
+}

@@ -1,0 +1,10 @@
+namespace BlackSurvival.Model
+{
+    public enum CharacterStance
+    {
+        ATTACK,
+        HIDE,
+        NORMAL,
+        SEARCH
+    }
+}

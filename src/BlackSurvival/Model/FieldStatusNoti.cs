@@ -1,0 +1,7 @@
+namespace BlackSurvival.Model
+{
+    public class FieldStatusNoti
+    {
+        public FieldStatusSet fieldStatusSet;
+    }
+}

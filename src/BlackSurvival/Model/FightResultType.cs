@@ -1,0 +1,10 @@
+namespace BlackSurvival.Model
+{
+    public enum FightResultType
+    {
+        NOT_ATTACKED,
+        NOT_DAMAGED,
+        DAMAGED,
+        DEAD
+    }
+}

@@ -1,0 +1,11 @@
+namespace BlackSurvival.Model
+{
+    public enum HealthStatus
+    {
+        NORMAL,
+        SCRATCHED,
+        SLIGHT,
+        SERIOUS,
+        CRITICAL
+    }
+}

@@ -1,0 +1,9 @@
+namespace BlackSurvival.Model
+{
+    public class InAppReceiptIos
+    {
+        public string productId;
+        public string transactionId;
+        public string receiptData;
+    }
+}

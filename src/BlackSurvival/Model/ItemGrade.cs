@@ -1,0 +1,11 @@
+namespace BlackSurvival.Model
+{
+    public enum ItemGrade
+    {
+        COMMON,
+        UNCOMMON,
+        RARE,
+        EPIC,
+        LEGEND
+    }
+}

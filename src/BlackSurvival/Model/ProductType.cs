@@ -1,0 +1,11 @@
+namespace BlackSurvival.Model
+{
+    public enum ProductType
+    {
+        NONE,
+        GOLD,
+        GEM,
+        REVIVE,
+        NICKNAME
+    }
+}

@@ -1,0 +1,7 @@
+namespace BlackSurvival.Model
+{
+    public class Promotion
+    {
+        public string promotionId;
+    }
+}

@@ -1,0 +1,11 @@
+namespace BlackSurvival.Model
+{
+    public enum PurchaseMethod
+    {
+        NONE,
+        GEM,
+        GOLD,
+        BEARPOINT,
+        IAP
+    }
+}

@@ -1,0 +1,10 @@
+namespace BlackSurvival.Model
+{
+    public enum SkillActivateType
+    {
+        Passive,
+        Field,
+        Combat,
+        Potential
+    }
+}

@@ -1,0 +1,10 @@
+namespace BlackSurvival.Model
+{
+    public enum SupplyBoxType
+    {
+        OFFENSIVE,
+        DEFFENSIVE,
+        ICE,
+        LIGHT_LUNCH
+    }
+}

@@ -1,0 +1,8 @@
+namespace BlackSurvival.Model
+{
+    public class TaskSummary
+    {
+        public int taskNum;
+        public bool cleared;
+    }
+}

@@ -1,0 +1,5 @@
+public enum ButtonCountType
+{
+    ONE,
+    TWO,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ButtonProperty : MonoBehaviour
+{
+    public object property;
+}

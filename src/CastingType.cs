@@ -1,0 +1,9 @@
+public enum CastingType
+{
+    NONE,
+    SKILL,
+    REST,
+    HP_CURE,
+    ST_CURE,
+    BANDAGE
+}

@@ -1,0 +1,7 @@
+using BlackSurvival.Model;
+
+public class EnemyStatus
+{
+    public EnemyStatusType statusType;
+    public int value;
+}

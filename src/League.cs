@@ -1,0 +1,6 @@
+/// <summary>
+/// A ranking row's league.
+/// </summary>
+public class League
+{
+}

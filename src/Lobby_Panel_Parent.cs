@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Lobby_Panel_Parent : MonoBehaviour
+{
+}

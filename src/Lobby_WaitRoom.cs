@@ -1,0 +1,3 @@
+public class Lobby_WaitRoom : MonoBehaviourInstance<Lobby_WaitRoom>
+{
+}

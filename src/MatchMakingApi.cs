@@ -1,0 +1,10 @@
+using BlackSurvival.Model;
+
+public static class MatchMakingApi
+{
+    public class MatchMakingResult
+    {
+        public BattleToken battleToken;
+        public bool isChatRestricted;
+    }
+}

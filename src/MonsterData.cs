@@ -1,0 +1,6 @@
+using BlackSurvival.Model;
+
+public class MonsterData
+{
+    public MonsterClassType monster;
+}

@@ -1,0 +1,7 @@
+public enum NormalModeDifficulty
+{
+    Joiner,
+    Beginner,
+    intermediate,
+    Master
+}

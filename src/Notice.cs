@@ -1,0 +1,6 @@
+public class Notice
+{
+    public int id;
+    public NoticeType type;
+    public string smallSizeImage;
+}

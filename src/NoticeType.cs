@@ -1,0 +1,5 @@
+public enum NoticeType
+{
+    PROMOTION,
+    NORMAL,
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using BlackSurvival.Model;
+
+/// <summary>
+/// The player's side of the match: the character, its bag, equipment and skills. Each change of state raises the
+/// match's events so the HUD follows it.
+/// </summary>
+public class PlayerContext
+{
+    public FieldCharacter fieldCharacter;
+    public Inventory inventory = new Inventory();
+    public Equipments equipments = new Equipments();
+    public readonly List<CharacterSkillContext> characterSkillContextList = new List<CharacterSkillContext>();
+    public readonly List<WoundType> woundedTypes = new List<WoundType>();
+    public int totalKill;
+
+    private IngameEventManager events
+    {
+        get { return Ingame.inst.eventManager; }
+    }
+
+    public FieldCharacter.CharacterAbility ability
+    {
+        get { return fieldCharacter.characterAbility; }
+    }
+
+    public int SkinType
+    {
+        get { return fieldCharacter.activeCharacterSkinType; }
+    }
+
+    /// <summary>
+    /// The weapon type the character is most familiar with (types 1 to 7, BLADE_STAB not being one of its own).
+    /// </summary>
+    public WeaponType topFamiliarityType
+    {
+        get
+        {
+            WeaponType top = WeaponType.NONE;
+            for (int i = 1; i < 8; i++)
+            {
+                var weaponType = (WeaponType)i;
+                if (weaponType != WeaponType.BLADE_STAB && (top == WeaponType.NONE || GetFamiliarity(weaponType) > GetFamiliarity(top)))
+                {
+                    top = weaponType;
+                }
+            }
+            return top;
+        }
+    }
+
+    public float GetHealth()
+    {
+        return ability.health;
+    }
+
+    public float GetMaxHealth()
+    {
+        return ability.maxHealth;
+    }
+
+    public float GetStamina()
+    {
+        return ability.stamina;
+    }
+
+    public float GetMaxStamina()
+    {
+        return ability.maxStamina;
+    }
+
+    public float GetFamiliarity(WeaponType weaponType)
+    {
+        return fieldCharacter.GetFamiliarity(weaponType);
+    }
+
+    /// <summary>
+    /// The weapon type the character fights with: the equipped weapon's (a blade-or-stab weapon counts as whichever the
+    /// character knows better), bare hands without one.
+    /// </summary>
+    public WeaponType GetEquipFamiliarity()
+    {
+        FieldItem weapon = GetEquipedFieldItem(ItemType.WEAPON);
+        if (weapon == null)
+        {
+            return WeaponType.PUNCH;
+        }
+        WeaponType weaponType = weapon.ItemData.weaponType;
+        if (weaponType == WeaponType.BLADE_STAB)
+        {
+            return GetFamiliarity(WeaponType.BLADE) >= GetFamiliarity(WeaponType.STAB) ? WeaponType.BLADE : WeaponType.STAB;
+        }
+        return weaponType;
+    }
+
+    public FieldItem GetEquipedFieldItem(ItemType itemType)
+    {
+        return equipments.GetAllItems().Find(x => x.ItemData.itemType == itemType);
+    }
+
+    public int GetTotalKill()
+    {
+        return totalKill;
+    }
+
+    public void FindSkillContext(Specialty specialty, Action<CharacterSkillContext> callback)
+    {
+        CharacterSkillContext context = characterSkillContextList.Find(x => x.characterSpecialtyData.specialty == specialty);
+        if (context != null)
+        {
+            callback(context);
+        }
+    }
+
+    public void UpdateCharacterHealth(float health, float maxHealth)
+    {
+        float delta = health - ability.health;
+        ability.health = health;
+        ability.maxHealth = maxHealth;
+        events.OnUpdateCharacterHealth?.Invoke(delta, health, maxHealth);
+    }
+
+    public void RemoveEquipment(ItemType itemType)
+    {
+        switch (itemType)
+        {
+            case ItemType.WEAPON: equipments.weapon = null; break;
+            case ItemType.HEAD_PROTECTOR: equipments.head = null; break;
+            case ItemType.CHEST_PROTECTOR: equipments.chest = null; break;
+            case ItemType.ARM_PROTECTOR: equipments.arm = null; break;
+            case ItemType.LEG_PROTECTOR: equipments.leg = null; break;
+            case ItemType.TRINKET: equipments.trinket = null; break;
+        }
+        SetEquipments(equipments);
+    }
+
+    public void AddWound(WoundType woundType)
+    {
+        if (!woundedTypes.Contains(woundType))
+        {
+            woundedTypes.Add(woundType);
+        }
+    }
+
+    public void SetFieldCharacter(FieldCharacter character)
+    {
+        float health = fieldCharacter != null ? ability.health : 0f;
+        float stamina = fieldCharacter != null ? ability.stamina : 0f;
+        fieldCharacter = character;
+
+        events.OnUpdateCharacterHealth?.Invoke(ability.health - health, ability.health, ability.maxHealth);
+        events.OnUpdateCharacterStamina?.Invoke(ability.stamina - stamina, ability.stamina, ability.maxStamina);
+        events.OnUpdateCharacterLevel?.Invoke(ability.level);
+        events.OnUpdateCharacterExp?.Invoke(ability.exp);
+        events.OnUpdateCharacterStance?.Invoke(character.characterStance);
+        events.OnUpdateBattleAbility?.Invoke(character.CharacterOffence, character.CharacterDefence);
+        WeaponType weaponType = GetEquipFamiliarity();
+        events.OnUpdateEquipFamiliarity?.Invoke(weaponType, (int)GetFamiliarity(weaponType));
+    }
+
+    public void SetInventory(Inventory inventory)
+    {
+        this.inventory = inventory;
+        events.OnUpdateInventory?.Invoke(inventory);
+    }
+
+    public void SetEquipments(Equipments equipments)
+    {
+        this.equipments = equipments;
+        events.OnEquipmentsUpdated?.Invoke(equipments);
+        events.OnUpdateBattle?.Invoke();
+    }
+
+    /// <summary>
+    /// The character's skills, each ready until the server says otherwise.
+    /// </summary>
+    public void SetSkills(List<Specialty> specialties)
+    {
+        characterSkillContextList.Clear();
+        foreach (Specialty specialty in specialties)
+        {
+            characterSkillContextList.Add(new CharacterSkillContext(GameDB.specialty.Find(specialty).GetCharacterSpecialty()));
+        }
+    }
+
+    public void UpdateSkillStatus(SkillStatus skillStatus)
+    {
+        FindSkillContext(skillStatus.specialty, context =>
+        {
+            context.cooltime = skillStatus.remainCooltime;
+            context.status = context.cooltime > 0f ? CharacterSkillContext.Status.Cooldown : CharacterSkillContext.Status.Ready;
+            events.OnUpdateSkillStatus?.Invoke(context.characterSpecialtyData, context.status);
+        });
+    }
+}

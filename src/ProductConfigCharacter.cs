@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+public class ProductConfigCharacter : ProductConfigData
+{
+    [JsonProperty("ccs")]
+    public int characterClass;
+
+    [JsonProperty("cgd")]
+    public int characterGrade;
+}

@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+
+public class ProductConfigCharacterSkin : ProductConfigData
+{
+    [JsonProperty("cst")]
+    public int characterSkinType;
+}

@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+
+public class ProductConfigPotentialSkill : ProductConfigData
+{
+    [JsonProperty("ski")]
+    public int skillId;
+}

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The title scene: runs the startup entries one after another, shows each entry's title and the
+/// progress, and loads the lobby when the last entry is done.
+/// </summary>
+public class SceneTitle : MonoBehaviourInstance<SceneTitle>
+{
+    public Transform UIPanel;
+
+    private UILabel titleLabel;
+    private UILabel subLabel;
+    private UIProgressBar progressBar;
+    private GameInitializeHelper helper;
+    private InitializeProgressUIDelegate progress;
+    private List<GameInitializeEntryBase> entries;
+
+    protected override void _Awake()
+    {
+        UIPanel = transform.Find("UIPanel");
+        titleLabel = UIPanel.Find("Label_Title").GetComponent<UILabel>();
+        subLabel = UIPanel.Find("Label_SubText").GetComponent<UILabel>();
+        progressBar = UIPanel.Find("ProgressBar").GetComponent<UIProgressBar>();
+        UIPanel.Find("Panel_AccessTerms").gameObject.SetActive(false);
+
+        helper = gameObject.AddComponent<GameInitializeHelper>();
+        progress = new InitializeProgressUIDelegate(SetSubText, SetProgressBar);
+        entries = new List<GameInitializeEntryBase>()
+        {
+            new GameInitializeEntry_IntializePlugin(),
+            new GameInitializeEntry_InitApp(),
+            new GameInitializeEntry_Login(),
+            new GameInitializeEntry_HackingDetection(),
+            new GameInitializeEntry_LobbyApi(),
+        };
+
+        for (int i = 1; i < entries.Count; i++)
+        {
+            entries[i - 1].SetNext(entries[i]);
+        }
+    }
+
+    private void Start()
+    {
+        InitApp();
+    }
+
+    /// <summary>
+    /// Stops whatever the chain was doing (pending retries included), resets every entry and runs
+    /// the chain again from the first entry.
+    /// </summary>
+    public void InitApp()
+    {
+        helper.StopAllCoroutines();
+        foreach (var entry in entries)
+        {
+            entry.Reset();
+        }
+
+        helper.Run(entries[0], progress, OnEntryStart, OnFinish);
+    }
+
+    private void OnEntryStart(GameInitializeEntryBase entry)
+    {
+        ArchLogger.Log("[SceneTitle] {0}", entry.title);
+        titleLabel.text = entry.title;
+        SetSubText(string.Empty);
+        SetProgressBar((float)entries.IndexOf(entry) / entries.Count);
+    }
+
+    private void OnFinish()
+    {
+        SetProgressBar(1f);
+        GlobalData.LoadLobbyScene();
+    }
+
+    public void SetSubText(string text)
+    {
+        subLabel.text = text;
+    }
+
+    public void SetProgressBar(float value)
+    {
+        progressBar.value = value;
+    }
+
+    /// <summary>
+    /// Rejoins the battle the server says is still running; without one the chain starts again.
+    /// </summary>
+    public void StartRunningGame()
+    {
+        helper.StopAllCoroutines();
+
+        RequestDelegate.request<MatchMakingApi.MatchMakingResult>(BattleApi.BattleRunning(), (err, res) =>
+        {
+            if (err != null || res.battleToken == null)
+            {
+                Singleton<EventLogger>.inst.LogBattleResume(false, err != null ? err.message : "token is null");
+                InitApp();
+                return;
+            }
+
+            var socket = Instantiate(Resources.Load("PoolPrefab/Ingame_Socket")) as GameObject;
+            socket.name = "Ingame_Socket";
+            socket.GetComponent<Ingame_Socket>().StartRejoinRoom(res.battleToken, true, true, res.isChatRestricted);
+        });
+    }
+}

@@ -1,0 +1,17 @@
+public class Singleton<T> where T : class, new()
+{
+    private static T instance;
+
+    public static T inst
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new T();
+            }
+
+            return instance;
+        }
+    }
+}

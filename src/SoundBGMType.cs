@@ -1,0 +1,4 @@
+public enum SoundBGMType
+{
+    Lobby,
+}

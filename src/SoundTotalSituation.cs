@@ -1,0 +1,7 @@
+public enum SoundTotalSituation
+{
+    MEET,
+    ATTACK,
+    HIT,
+    WIN,
+}

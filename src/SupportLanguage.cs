@@ -1,0 +1,8 @@
+public enum SupportLanguage
+{
+    Korean,
+    English,
+    Japanese,
+    Thai,
+    Spanish
+}

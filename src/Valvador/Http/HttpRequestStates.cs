@@ -1,0 +1,10 @@
+namespace Valvador.Http
+{
+    public enum HttpRequestStates
+    {
+        Initialized,
+        Sending,
+        Receiving,
+        Completed,
+    }
+}

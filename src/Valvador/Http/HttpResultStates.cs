@@ -1,0 +1,14 @@
+namespace Valvador.Http
+{
+    public enum HttpResultStates
+    {
+        None,
+        OK,
+        Redirected,
+        ClientError,
+        ServerError,
+        Aborted,
+        TimedOut,
+        Exception,
+    }
+}

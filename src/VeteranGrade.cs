@@ -1,0 +1,8 @@
+public enum VeteranGrade
+{
+    BEGINNER,
+    NORMAL,
+    SKILLED,
+    EXPERT,
+    MASTER
+}

@@ -1,0 +1,7 @@
+public enum eTextPath_02
+{
+    Interaction,
+    Intro,
+    Setting,
+    Setting_Info,
+}

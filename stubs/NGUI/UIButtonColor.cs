@@ -1,0 +1,15 @@
+// Stand-in for NGUI's UIButtonColor: keeps the button's visual state.
+using UnityEngine;
+
+public class UIButtonColor : MonoBehaviour
+{
+    public enum State
+    {
+        Normal,
+        Hover,
+        Pressed,
+        Disabled,
+    }
+
+    public State state = State.Normal;
+}

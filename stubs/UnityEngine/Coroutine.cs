@@ -1,0 +1,153 @@
+// Stands in for the Unity engine: coroutines and the things a coroutine can yield.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator root;
+        internal string methodName;
+        internal bool done;
+        private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        private object wait;
+        private int waitFrame;
+        private double until;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+        {
+            this.owner = owner;
+            this.root = root;
+            this.methodName = methodName;
+            stack.Push(root);
+        }
+
+        internal bool Stop()
+        {
+            done = true;
+            return true;
+        }
+
+        internal bool Ready(bool endOfFrame)
+        {
+            if (endOfFrame)
+                return wait is WaitForEndOfFrame && Time.frameCount >= waitFrame;
+            if (wait is WaitForEndOfFrame)
+                return false;
+            if (wait is Coroutine c)
+                return c.done;
+            if (wait is AsyncOperation op)
+                return op.isDone;
+            if (wait is WaitForSeconds)
+                return Time.frameCount > waitFrame && Time.timeD >= until;
+            return Time.frameCount > waitFrame;
+        }
+
+        // Runs the routine (and any IEnumerator it yields, nested) until it yields something to wait for or ends.
+        internal void Step()
+        {
+            while (!done)
+            {
+                IEnumerator top = stack.Peek();
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    done = true;
+                    return;
+                }
+                if (!more)
+                {
+                    stack.Pop();
+                    if (stack.Count == 0)
+                        done = true;
+                    continue;
+                }
+                object y = top.Current;
+                if (y is IEnumerator nested)
+                {
+                    stack.Push(nested);
+                    continue;
+                }
+                wait = y;
+                waitFrame = Time.frameCount;
+                if (y is WaitForSeconds w)
+                    until = Time.timeD + w.seconds;
+                return;
+            }
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    // Waits until the predicate is true (a coroutine runs any IEnumerator it yields until it ends).
+    public sealed class WaitUntil : IEnumerator
+    {
+        private readonly Func<bool> predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            this.predicate = predicate;
+        }
+
+        public object Current => null;
+        public bool MoveNext() => !predicate();
+        public void Reset()
+        {
+        }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool done;
+        internal float progressValue;
+
+        public bool isDone
+        {
+            get { return done; }
+        }
+
+        public float progress
+        {
+            get { return done ? 1f : progressValue; }
+        }
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        private Action<AsyncOperation> onCompleted;
+
+        public event Action<AsyncOperation> completed
+        {
+            add { if (done) value(this); else onCompleted += value; }
+            remove { onCompleted -= value; }
+        }
+
+        internal void Finish()
+        {
+            done = true;
+            onCompleted?.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+// Stands in for the Unity engine: Input (keys pressed by the host through EngineHost.PressKey) and KeyCode.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Delete = 127,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Mouse0 = 323
+    }
+
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+
+        internal static void Press(KeyCode key)
+        {
+            lock (pending)
+                pending.Add(key);
+        }
+
+        internal static void BeginFrame()
+        {
+            lock (pending)
+            {
+                down.UnionWith(pending);
+                pending.Clear();
+            }
+        }
+
+        internal static void EndFrame()
+        {
+            down.Clear();
+        }
+    }
+}
