@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The end-of-match result: the player's character, nickname, level and kills; its button goes back to the lobby.
+/// The end-of-match result (a win, or a defeat when the player's match ended with a dead reason): the player's
+/// character, nickname, level and kills; its button goes back to the lobby.
 /// </summary>
 public class Ingame_Result : Ingame_Panel<Ingame_Result>
 {
@@ -10,7 +11,8 @@ public class Ingame_Result : Ingame_Panel<Ingame_Result>
     public void OnResultBasic()
     {
         var player = Ingame.inst.player;
-        GameUtil.Bind<UILabel>(transform, "Label_Title").text = LocalizationDB.Dynamic(GlobalData.IsScenarioMode ? "클리어" : "승리");
+        string title = Ingame.inst.state.deadReason != null ? "패배" : (GlobalData.IsScenarioMode ? "클리어" : "승리");
+        GameUtil.Bind<UILabel>(transform, "Label_Title").text = LocalizationDB.Dynamic(title);
         GameUtil.Bind<UITexture>(transform, "Texture_Character").mainTexture = GameDB.character.GetSkinTexture(player.fieldCharacter.activeCharacterSkinType);
         GameUtil.Bind<UILabel>(transform, "Label_Name").text = player.fieldCharacter.userNickname;
         GameUtil.Bind<UILabel>(transform, "Label_Level").text = "Lv." + player.fieldCharacter.characterAbility.level;
