@@ -34,9 +34,13 @@ public static class Program
 
             string shownTitle = null;
             string shownSub = null;
-            while (!quit && SceneManager.GetActiveScene().name != SceneName.Lobby.ToString())
+            while (true)
             {
                 EngineHost.RunFrame();
+                if (quit || SceneManager.GetActiveScene().name == SceneName.Lobby.ToString())
+                {
+                    break;
+                }
                 Thread.Sleep((int)(EngineHost.FrameTime * 1000));
 
                 shownTitle = Show("==", panel.Find("Label_Title").GetComponent<UILabel>().text, shownTitle);
@@ -77,7 +81,7 @@ public static class Program
         Console.Write("        1) " + popup.Find("Btn_PopUp_OK/Label").GetComponent<UILabel>().text);
         Console.Write(cancel.gameObject.activeSelf ? "  2) " + cancel.Find("Label").GetComponent<UILabel>().text : string.Empty);
         Console.Write(" > ");
-        bool second = cancel.gameObject.activeSelf && Ask() == "2";
+        bool second = Ask() == "2" && cancel.gameObject.activeSelf;
         (second ? cancel : popup.Find("Btn_PopUp_OK")).gameObject.SendMessage("OnClick");
     }
 

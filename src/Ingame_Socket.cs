@@ -16,6 +16,7 @@ public class Ingame_Socket : MonoBehaviour
 {
     private const float PING_INTERVAL = 5f;
     private static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new StringEnumConverter() } });
+    private static readonly JsonSerializerSettings replace = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
 
     public static Ingame_Socket Instance { get; private set; }
 
@@ -62,7 +63,7 @@ public class Ingame_Socket : MonoBehaviour
         string url = ApiConstants.RootHttpsUrl.Replace("https://", "wss://").Replace("http://", "ws://").TrimEnd('/') + "/ingame";
         webSocket = new WebSocket(new Uri(url));
         webSocket.OnOpen = OnOpen;
-        webSocket.OnMessage = (ws, text) => OnMessage(JsonConvert.DeserializeObject<WebSocketMessage>(text));
+        webSocket.OnMessage = OnMessage;
         webSocket.OnClosed = (ws, code, reason) => ArchLogger.Log("[Ingame_Socket] closed {0} {1}", code, reason);
         webSocket.OnError = OnError;
         webSocket.Open();
@@ -250,7 +251,7 @@ public class Ingame_Socket : MonoBehaviour
 
     private void OnError(WebSocket ws, Exception ex)
     {
-        if (this == null || ws != webSocket)
+        if (ws != webSocket)
         {
             return;
         }
@@ -271,8 +272,13 @@ public class Ingame_Socket : MonoBehaviour
     /// <summary>
     /// Notices that come during a battle wait in the notification queue until it ends.
     /// </summary>
-    private void OnMessage(WebSocketMessage message)
+    private void OnMessage(WebSocket ws, string text)
     {
+        if (ws != webSocket)
+        {
+            return;
+        }
+        var message = JsonConvert.DeserializeObject<WebSocketMessage>(text);
         if (message.noti && ingame.game.gameStatus == GameContext.IngameStatus.Battle)
         {
             SingletonMonoBehaviour<NotificationsQueueMananger>.Instance.AddNotification(message);
@@ -332,7 +338,7 @@ public class Ingame_Socket : MonoBehaviour
                 break;
             case "field":
                 ApplyState(data);
-                JsonConvert.PopulateObject(data.ToString(), ingame.game.fieldResult);
+                JsonConvert.PopulateObject(data.ToString(), ingame.game.fieldResult, replace);
                 events.UpdateField();
                 break;
             case "fight":

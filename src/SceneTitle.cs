@@ -63,8 +63,12 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
 
     private void OnEntryStart(GameInitializeEntryBase entry)
     {
-        ArchLogger.Log("[SceneTitle] {0}", entry.title);
-        titleLabel.text = entry.title;
+        if (!string.IsNullOrEmpty(entry.title))
+        {
+            // Titles are made before the L10n table is merged; their key gives the merged text.
+            titleLabel.text = LocalizationDB.Dynamic(entry.title);
+            ArchLogger.Log("[SceneTitle] {0}", titleLabel.text);
+        }
         SetSubText(string.Empty);
         SetProgressBar((float)entries.IndexOf(entry) / entries.Count);
     }

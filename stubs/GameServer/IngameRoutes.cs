@@ -268,8 +268,7 @@ namespace GameServer
                 }
                 else if (SearchMonsterClass > 0)
                 {
-                    MonsterClass = SearchMonsterClass;
-                    MonsterHealth = MONSTER_MAX_HEALTH;
+                    MeetMonster(SearchMonsterClass);
                     AddMonster(reply);
                 }
                 else
@@ -327,11 +326,7 @@ namespace GameServer
                 float enemyHealth;
                 if (monsterClass > 0)
                 {
-                    if (monsterClass != MonsterClass || MonsterHealth <= 0)
-                    {
-                        MonsterClass = monsterClass;
-                        MonsterHealth = MONSTER_MAX_HEALTH;
-                    }
+                    MeetMonster(monsterClass);
                     enemyHealth = MonsterHealth = Math.Max(0f, MonsterHealth - damage);
                     AddMonster(reply);
                 }
@@ -377,6 +372,16 @@ namespace GameServer
                 if ((float)ability["health"] <= 0)
                 {
                     await Push("exit", new JObject { ["deadReasonResult"] = new JObject() });
+                }
+            }
+
+            // The monster met stays, wounded, until it dies or another kind is met.
+            private void MeetMonster(int monsterClass)
+            {
+                if (monsterClass != MonsterClass || MonsterHealth <= 0)
+                {
+                    MonsterClass = monsterClass;
+                    MonsterHealth = MONSTER_MAX_HEALTH;
                 }
             }
 

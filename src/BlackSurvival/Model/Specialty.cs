@@ -1,7 +1,7 @@
 namespace BlackSurvival.Model
 {
     /// <summary>
-    /// The value is the skill id of the data (icons, texts); potential skills start at 6001.
+    /// The value is the skill's id in the data; potential skills start at 6001.
     /// </summary>
     public enum Specialty
     {
