@@ -13,6 +13,11 @@ public class GameDBLoader : SingletonMonoBehaviour<GameDBLoader>
 
     public bool isInitialized;
 
+    protected override void OnAwakeSingleton()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
     public void Load()
     {
         isInitialized = false;
