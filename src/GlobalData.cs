@@ -151,7 +151,7 @@ public static class GlobalData
     /// </summary>
     public static void UnbindAtlasTexture(Material targetMaterial)
     {
-        if (AttackEffect != null && AttackEffect.mainTexture != null)
+        if (targetMaterial.mainTexture == null)
         {
             return;
         }

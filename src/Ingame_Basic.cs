@@ -83,12 +83,11 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 
 	private void RemoveFieldDebufMsg(FieldStatusNoti fieldStatusNoti)
 	{
-		// Does not reset debuffStatus, so after a burn ends a personal debuff can still be kept
-		// out until some other call resets the state.
 		if (lastEffect == GetDebuffType(fieldStatusNoti.fieldStatusSet.statusType))
 		{
 			SetDebuffLabel(null);
 			lastEffect = DebuffType.None;
+			debuffStatus = DebuffStatus.None;
 		}
 	}
 

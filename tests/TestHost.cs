@@ -17,6 +17,7 @@ public sealed class TestHost : IDisposable
     public TestHost()
     {
         EngineHost.Reset();
+        GameInitializeEntry_IntializePlugin.IsInitialized = false;
         DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         Server = ServerHost.Start();

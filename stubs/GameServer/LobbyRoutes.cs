@@ -32,7 +32,7 @@ namespace GameServer
         {
             public readonly JArray PurchaseHistories = new JArray();
             public readonly JArray NewProducts = JArray.FromObject(new[] { new { productId = "GMIP001", startTime = DateTime.Now.AddDays(-1), endTime = DateTime.Now.AddDays(30) } });
-            public readonly JArray Promotions = JArray.FromObject(new[] { new { pid = "GDGM002", spr = 50f, prm = new { promotionId = "PRM001" } } });
+            public readonly JArray Promotions = JArray.FromObject(new[] { new { pid = "GDGM002", spr = 40f, prm = new { promotionId = "PRM001" } } });
             public readonly JArray PotentialSkills = JArray.FromObject(new[] { new { skillId = 6001, expireTime = DateTime.Now.AddDays(7) } });
             public readonly JArray BattleRecords = JArray.FromObject(new[] { new { rank = 3, killCount = 2 }, new { rank = 1, killCount = 5 } });
             public JObject Ranking = JObject.FromObject(new { rank = 120, rankPoint = 1350, battleRecord = new { rank = 1, killCount = 5 } });

@@ -49,6 +49,7 @@ namespace GameServer
         public void Dispose()
         {
             app.StopAsync().GetAwaiter().GetResult();
+            app.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
     }
 }

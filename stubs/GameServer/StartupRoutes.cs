@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json.Linq;
@@ -15,6 +16,9 @@ namespace GameServer
     public static class StartupRoutes
     {
         public static bool UpdateRecommended = false;
+        // The CDN ("/cdn" or "/cdn-aws") whose size answers come 200 ms late, and the one whose downloads answer 500.
+        public static string SlowCdn;
+        public static string FailingCdn;
 
         public static void Map(WebApplication app, ServerState state)
         {
@@ -30,8 +34,10 @@ namespace GameServer
 
             foreach (var cdn in new[] { "/cdn", "/cdn-aws" })
             {
-                app.MapGet(cdn + "/size", (string files) =>
+                app.MapGet(cdn + "/size", async (string files) =>
                 {
+                    if (SlowCdn == cdn)
+                        await Task.Delay(200);
                     long total = 0;
                     foreach (var file in files.Split(','))
                     {
@@ -44,6 +50,8 @@ namespace GameServer
                 });
                 app.MapGet(cdn + "/{file}", (string file) =>
                 {
+                    if (FailingCdn == cdn)
+                        return Results.StatusCode(500);
                     var bytes = Build(state, file);
                     return bytes == null ? Results.NotFound() : Results.Bytes(bytes, "application/octet-stream");
                 });

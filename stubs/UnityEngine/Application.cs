@@ -89,7 +89,7 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel => "Stand-in Device";
-        public static DeviceType deviceType => DeviceType.Handheld;
+        public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
         public static int processorCount => Environment.ProcessorCount;
     }
 

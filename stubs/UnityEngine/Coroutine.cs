@@ -15,6 +15,8 @@ namespace UnityEngine
         internal IEnumerator root;
         internal string methodName;
         internal bool done;
+        // A stopped coroutine never ends for the one waiting on it, as in Unity.
+        private bool stopped;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private object wait;
         private int waitFrame;
@@ -30,7 +32,7 @@ namespace UnityEngine
 
         internal bool Stop()
         {
-            done = true;
+            done = stopped = true;
             return true;
         }
 
@@ -41,7 +43,7 @@ namespace UnityEngine
             if (wait is WaitForEndOfFrame)
                 return false;
             if (wait is Coroutine c)
-                return c.done;
+                return c.done && !c.stopped;
             if (wait is AsyncOperation op)
                 return op.isDone;
             if (wait is WaitForSeconds)
