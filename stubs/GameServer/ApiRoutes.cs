@@ -1,6 +1,5 @@
 // Stand-in game server: routes of the user, notice, task, battle and character APIs (see ServerHost).
 using System;
-using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -31,7 +30,7 @@ namespace GameServer
 
             app.MapPost("/users/login", async (HttpContext ctx) =>
             {
-                var key = (string)(await Body(ctx))["encryptedUserNum"];
+                var key = (string)(await ServerState.Body(ctx))["encryptedUserNum"];
                 lock (state.Lock)
                 {
                     if (!string.IsNullOrEmpty(key) && key != state.EncryptedUserNum)
@@ -43,7 +42,7 @@ namespace GameServer
             });
             app.MapPut("/users/{userNum:long}", async (HttpContext ctx) =>
             {
-                var body = await Body(ctx);
+                var body = await ServerState.Body(ctx);
                 lock (state.Lock)
                 {
                     foreach (var p in body.Properties())
@@ -53,7 +52,7 @@ namespace GameServer
             });
             app.MapPut("/users/{userNum:long}/usehack", async (HttpContext ctx) =>
             {
-                var path = (string)(await Body(ctx))["path"];
+                var path = (string)(await ServerState.Body(ctx))["path"];
                 lock (state.Lock)
                     state.HackReports.Add(path);
                 return ServerState.Ok(null);
@@ -65,7 +64,7 @@ namespace GameServer
             });
             app.MapPut("/users/nickname", async (HttpContext ctx) =>
             {
-                var name = (string)(await Body(ctx))["nickname"];
+                var name = (string)(await ServerState.Body(ctx))["nickname"];
                 lock (state.Lock)
                 {
                     if (IsTaken(state, name))
@@ -75,45 +74,45 @@ namespace GameServer
                 }
             });
             app.MapGet("/notices/{type}/{language}", (string type) =>
-                Reply(state, () => new JObject { ["notices"] = new JArray(state.Notices.Where(n => string.Equals((string)n["type"], type, StringComparison.OrdinalIgnoreCase))) }));
-            app.MapGet("/tasks", () => Reply(state, () => new JObject { ["tasks"] = state.Tasks }));
+                ServerState.Reply(state, () => new JObject { ["notices"] = new JArray(state.Notices.Where(n => string.Equals((string)n["type"], type, StringComparison.OrdinalIgnoreCase))) }));
+            app.MapGet("/tasks", () => ServerState.Reply(state, () => new JObject { ["tasks"] = state.Tasks }));
 
-            app.MapGet("/battle", () => Reply(state, () =>
+            app.MapGet("/battle", () => ServerState.Reply(state, () =>
             {
                 state.RunningBattle = new JObject { ["token"] = Guid.NewGuid().ToString("N") };
                 return new JObject { ["battleToken"] = state.RunningBattle, ["isChatRestricted"] = false };
             }));
-            app.MapGet("/battle/running/request", () => Reply(state, () => new JObject { ["battleToken"] = state.RunningBattle, ["isChatRestricted"] = false }));
-            app.MapGet("/battle/result", () => Reply(state, () => new JObject { ["battleResult"] = state.BattleResult }));
+            app.MapGet("/battle/running/request", () => ServerState.Reply(state, () => new JObject { ["battleToken"] = state.RunningBattle, ["isChatRestricted"] = false }));
+            app.MapGet("/battle/result", () => ServerState.Reply(state, () => new JObject { ["battleResult"] = state.BattleResult }));
             app.MapPut("/battle/doubtHacking/{isRooted:bool}/{maxAbuseTick:int}", (bool isRooted, int maxAbuseTick) =>
-                Reply(state, () =>
+                ServerState.Reply(state, () =>
                 {
                     state.HackReports.Add("rooted=" + isRooted + " maxAbuseTick=" + maxAbuseTick);
                     return null;
                 }));
-            app.MapGet("/battle/decisionStartGame", () => Reply(state, () => new JObject { ["timeRange"] = state.BattleTime }));
+            app.MapGet("/battle/decisionStartGame", () => ServerState.Reply(state, () => new JObject { ["timeRange"] = state.BattleTime }));
 
-            app.MapGet("/characters", () => Reply(state, () => new JObject { ["characters"] = state.Characters }));
-            app.MapGet("/characters/all/own", () => Reply(state, () => new JObject { ["onwCharacters"] = state.Characters, ["ownSkins"] = state.OwnSkins }));
-            app.MapGet("/user/dairyCharacter", () => Reply(state, () => new JObject { ["characterNum"] = state.DairyCharacter }));
-            app.MapGet("/users/{userNum:long}/selectDairyCharacter/{charNum:long}", (long charNum) => Reply(state, () =>
+            app.MapGet("/characters", () => ServerState.Reply(state, () => new JObject { ["characters"] = state.Characters }));
+            app.MapGet("/characters/all/own", () => ServerState.Reply(state, () => new JObject { ["onwCharacters"] = state.Characters, ["ownSkins"] = state.OwnSkins }));
+            app.MapGet("/user/dairyCharacter", () => ServerState.Reply(state, () => new JObject { ["characterNum"] = state.DairyCharacter }));
+            app.MapGet("/users/{userNum:long}/selectDairyCharacter/{charNum:long}", (long charNum) => ServerState.Reply(state, () =>
             {
                 state.DairyCharacter = charNum;
                 return null;
             }));
-            app.MapGet("/characters/{cls:int}/products", (int cls) => Reply(state, () => new JObject { ["products"] = state.CharacterProducts[cls.ToString()] ?? new JArray() }));
-            app.MapGet("/characters/{cls:int}/skins", (int cls) => Reply(state, () => new JObject { ["skins"] = new JArray(state.Skins.Where(s => (int)s["characterClass"] == cls)) }));
-            app.MapGet("/characters/skins", () => Reply(state, () => new JObject { ["skins"] = state.Skins }));
-            app.MapGet("/users/{userNum:long}/freeUpgradeCharacter", () => Reply(state, () => new JObject { ["character"] = ActiveCharacter(state) }));
+            app.MapGet("/characters/{cls:int}/products", (int cls) => ServerState.Reply(state, () => new JObject { ["products"] = state.CharacterProducts[cls.ToString()] ?? new JArray() }));
+            app.MapGet("/characters/{cls:int}/skins", (int cls) => ServerState.Reply(state, () => new JObject { ["skins"] = new JArray(state.Skins.Where(s => (int)s["characterClass"] == cls)) }));
+            app.MapGet("/characters/skins", () => ServerState.Reply(state, () => new JObject { ["skins"] = state.Skins }));
+            app.MapGet("/users/{userNum:long}/freeUpgradeCharacter", () => ServerState.Reply(state, () => new JObject { ["character"] = ActiveCharacter(state) }));
             app.MapGet("/users/{userNum:long}/deadCharacter", () => ServerState.Ok(null));
-            app.MapGet("/characters/skins/product/{pid}", (string pid) => Reply(state, () =>
+            app.MapGet("/characters/skins/product/{pid}", (string pid) => ServerState.Reply(state, () =>
             {
                 var skin = state.Skins.FirstOrDefault(s => (string)s["productId"] == pid);
                 if (skin != null && !state.OwnSkins.Any(s => JToken.DeepEquals(s, skin)))
                     state.OwnSkins.Add(skin.DeepClone());
                 return new JObject { ["skin"] = skin };
             }));
-            app.MapPut("/characters/{characterNum:long}/{skinType:int}", (long characterNum, int skinType) => Reply(state, () =>
+            app.MapPut("/characters/{characterNum:long}/{skinType:int}", (long characterNum, int skinType) => ServerState.Reply(state, () =>
             {
                 state.User["activeCharacterNum"] = characterNum;
                 var character = ActiveCharacter(state);
@@ -122,19 +121,6 @@ namespace GameServer
                 return null;
             }));
             app.MapGet("/characters/{cls:int}/characterEdit/{vol:int}", () => ServerState.Ok(null));
-        }
-
-        static async Task<JObject> Body(HttpContext ctx)
-        {
-            var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
-            return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
-        }
-
-        // Builds the reply under the state lock; tokens are copied so the state is never re-parented.
-        static IResult Reply(ServerState state, Func<JObject> rst)
-        {
-            lock (state.Lock)
-                return ServerState.Ok(rst()?.DeepClone());
         }
 
         static IResult UserReply(ServerState state)

@@ -47,10 +47,10 @@ namespace GameServer
         {
             var data = Current = new Data();
 
-            app.MapGet("/products/new", () => Reply(state, () => new JObject { ["newProduct"] = data.NewProducts }));
-            app.MapGet("/products/history", () => Reply(state, () => new JObject { ["purchaseHistories"] = data.PurchaseHistories }));
-            app.MapGet("/products/promotions", () => Reply(state, () => new JObject { ["promotionProducts"] = data.Promotions }));
-            app.MapGet("/products/all", () => Reply(state, () => new JObject
+            app.MapGet("/products/new", () => ServerState.Reply(state, () => new JObject { ["newProduct"] = data.NewProducts }));
+            app.MapGet("/products/history", () => ServerState.Reply(state, () => new JObject { ["purchaseHistories"] = data.PurchaseHistories }));
+            app.MapGet("/products/promotions", () => ServerState.Reply(state, () => new JObject { ["promotionProducts"] = data.Promotions }));
+            app.MapGet("/products/all", () => ServerState.Reply(state, () => new JObject
             {
                 ["newProduct"] = data.NewProducts, ["promotionProducts"] = data.Promotions, ["purchaseHistories"] = data.PurchaseHistories,
                 ["ownCharacters"] = state.Characters, ["ownSkins"] = state.OwnSkins,
@@ -66,33 +66,33 @@ namespace GameServer
             });
             app.MapPost("/products/{pid}/inapp/android", async (HttpContext ctx, string pid) =>
             {
-                var token = (string)(await Body(ctx))["developerPayload"];
+                var token = (string)(await ServerState.Body(ctx))["developerPayload"];
                 lock (state.Lock)
                     return data.PayloadTokens.Remove(token ?? "") ? Purchase(state, data, pid, null, "store") : ServerState.Fail(PaymentInvalidToken, "invalid payload token");
             });
             app.MapPost("/products/{pid}/inapp/ios", (string pid) => Purchase(state, data, pid, null, "store"));
 
-            app.MapGet("/users/{userNum:long}/currency", () => Reply(state, () => new JObject { ["gem"] = state.User["gem"], ["gold"] = state.User["gold"], ["bearPoint"] = state.User["bearPoint"] }));
-            app.MapGet("/users/{userNum:long}/ranking", () => Reply(state, () =>
+            app.MapGet("/users/{userNum:long}/currency", () => ServerState.Reply(state, () => new JObject { ["gem"] = state.User["gem"], ["gold"] = state.User["gold"], ["bearPoint"] = state.User["bearPoint"] }));
+            app.MapGet("/users/{userNum:long}/ranking", () => ServerState.Reply(state, () =>
             {
                 data.Ranking["nickname"] = state.User["nickname"];
                 return new JObject { ["ranking"] = data.Ranking };
             }));
-            app.MapGet("/users/{userNum:long}/battleRecords", () => Reply(state, () => new JObject { ["battleRecords"] = data.BattleRecords }));
-            app.MapPut("/users/{userNum:long}/init", () => Reply(state, () =>
+            app.MapGet("/users/{userNum:long}/battleRecords", () => ServerState.Reply(state, () => new JObject { ["battleRecords"] = data.BattleRecords }));
+            app.MapPut("/users/{userNum:long}/init", () => ServerState.Reply(state, () =>
             {
                 data.PurchaseHistories.Clear();
                 data.PotentialSkills.Clear();
                 state.User["activatedPotentialSkillId"] = 0;
                 return null;
             }));
-            app.MapDelete("/mails/{mailNum:long}", (long mailNum) => Reply(state, () =>
+            app.MapDelete("/mails/{mailNum:long}", (long mailNum) => ServerState.Reply(state, () =>
             {
                 data.DeletedMails.Add(mailNum);
                 return null;
             }));
-            app.MapGet("/users/{userNum:long}/potentialSkills", () => Reply(state, () => new JObject { ["list"] = data.PotentialSkills }));
-            app.MapPut("/users/{userNum:long}/potentialSkills/{skillId:int}", (int skillId) => Reply(state, () =>
+            app.MapGet("/users/{userNum:long}/potentialSkills", () => ServerState.Reply(state, () => new JObject { ["list"] = data.PotentialSkills }));
+            app.MapPut("/users/{userNum:long}/potentialSkills/{skillId:int}", (int skillId) => ServerState.Reply(state, () =>
             {
                 if (!data.PotentialSkills.Any(s => (int)s["skillId"] == skillId))
                     data.PotentialSkills.Add(new JObject { ["skillId"] = skillId, ["expireTime"] = DateTime.Now.AddDays(1) });
@@ -169,18 +169,6 @@ namespace GameServer
         {
             return JObject.Parse(File.ReadAllText(Path.Combine(state.BundlesDir, "GameData", "product.json"))).Properties()
                 .SelectMany(list => list.Value.OfType<JObject>()).FirstOrDefault(row => (string)row["pid"] == pid);
-        }
-
-        static async Task<JObject> Body(HttpContext ctx)
-        {
-            var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
-            return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
-        }
-
-        static IResult Reply(ServerState state, Func<JObject> rst)
-        {
-            lock (state.Lock)
-                return ServerState.Ok(rst()?.DeepClone());
         }
     }
 }

@@ -1,7 +1,9 @@
 // Stand-in game server: the small in-memory state its replies are built from, and the reply envelope.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -65,6 +67,19 @@ namespace GameServer
         public static IResult Fail(int cod, string msg, int eac = 0)
         {
             return Reply(cod, msg, eac, null);
+        }
+
+        public static async Task<JObject> Body(HttpContext ctx)
+        {
+            var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+            return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
+        }
+
+        // Builds the reply under the state lock; tokens are copied so the state is never re-parented.
+        public static IResult Reply(ServerState state, Func<JObject> rst)
+        {
+            lock (state.Lock)
+                return ServerState.Ok(rst()?.DeepClone());
         }
 
         static IResult Reply(int cod, string msg, int eac, object rst)

@@ -52,6 +52,8 @@ namespace UnityEngine
                 ? Directory.GetFiles(dir).FirstOrDefault(f => (Path.GetFileNameWithoutExtension(f) == name || Path.GetFileName(f) == name) && !f.EndsWith(".meta")) : null;
             if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
                 return new TextAsset(name, File.ReadAllBytes(file));
+            if (file == null && Path.HasExtension(name))
+                return null;
             Object made = Placeholder(name, type, () => Load(path, typeof(GameObject)));
             Type named = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
             if (made is GameObject prefab && named != null && typeof(MonoBehaviour).IsAssignableFrom(named) && GameObject.CanAdd(named))
