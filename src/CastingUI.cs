@@ -10,10 +10,8 @@ public class CastingUI : MonoBehaviourInstance<CastingUI>
     private UISprite icon;
     private UILabel label;
     private UIProgressBar progress;
-    private GameObject cancelButton;
 
     private CastingType castingType = CastingType.NONE;
-    private bool isResting;
     private float castTime;
     private float elapsed;
     private Action onFinished;
@@ -23,11 +21,10 @@ public class CastingUI : MonoBehaviourInstance<CastingUI>
         icon = GameUtil.Bind<UISprite>(transform, "Icon");
         label = GameUtil.Bind<UILabel>(transform, "Label");
         progress = GameUtil.Bind<UIProgressBar>(transform, "Progress");
-        cancelButton = transform.FindChild("Btn_Cancel").gameObject;
         gameObject.SetActive(false);
     }
 
-    public void Show(float time, string iconName, string text, Action callback, bool isForceCancel, CastingType type)
+    public void Show(float time, string iconName, string text, Action callback, CastingType type)
     {
         castTime = time;
         elapsed = 0f;
@@ -36,13 +33,11 @@ public class CastingUI : MonoBehaviourInstance<CastingUI>
         icon.spriteName = iconName;
         label.text = text;
         progress.value = 0f;
-        cancelButton.SetActive(isForceCancel);
         gameObject.SetActive(true);
     }
 
     public void Hide()
     {
-        isResting = false;
         onFinished = null;
         castingType = CastingType.NONE;
         gameObject.SetActive(false);
@@ -50,13 +45,12 @@ public class CastingUI : MonoBehaviourInstance<CastingUI>
 
     public void StartRest()
     {
-        Show(0f, "Ingame_Main_Icon_Rest", LocalizationDB.Dynamic("휴식중"), null, false, CastingType.REST);
-        isResting = true;
+        Show(0f, "Ingame_Main_Icon_Rest", LocalizationDB.Dynamic("휴식중"), null, CastingType.REST);
     }
 
     public void EndRest()
     {
-        if (isResting)
+        if (GetRestStatus())
         {
             Hide();
         }
@@ -64,7 +58,7 @@ public class CastingUI : MonoBehaviourInstance<CastingUI>
 
     public bool GetRestStatus()
     {
-        return isResting;
+        return castingType == CastingType.REST;
     }
 
     public bool IsOpened()
@@ -77,16 +71,10 @@ public class CastingUI : MonoBehaviourInstance<CastingUI>
         return castingType;
     }
 
-    public void OnClickCancel()
-    {
-        SoundManager.Instance.PlaySoundFX(SoundFXType.UI_BTN_WEAK);
-        Hide();
-    }
-
     private void Update()
     {
         elapsed += Time.deltaTime;
-        if (isResting)
+        if (GetRestStatus())
         {
             progress.value = elapsed % 1f;
             return;

@@ -43,7 +43,10 @@ public class EffectManager : Ingame_Panel<EffectManager>
 
     protected override void _OnDestroy()
     {
-        Ingame.inst.eventManager.OnUpdateBattleAbility -= ShowStanceChange;
+        if (Ingame.inst != null)
+        {
+            Ingame.inst.eventManager.OnUpdateBattleAbility -= ShowStanceChange;
+        }
     }
 
     public void OnStartLevelUp()

@@ -15,7 +15,6 @@ public class GameInitializeHelper : MonoBehaviour
 
     public void Run(GameInitializeEntryBase first, InitializeProgressUIDelegate progress, Action<GameInitializeEntryBase> onEntryStart, Action onFinish)
     {
-        StopAllCoroutines();
         StartCoroutine(RunEntries(first, progress, onEntryStart, onFinish));
     }
 

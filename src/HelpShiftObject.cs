@@ -26,18 +26,14 @@ public class HelpShiftObject
         isPushRegistered = true;
     }
 
-    public void onShowConversationClick()
+    public void onShowConversationClick(string tag = null)
     {
-        HelpshiftSdk.getInstance().showConversation(new Dictionary<string, object>() { { "hs-custom-metadata", new Dictionary<string, object>(properties) } });
-    }
-
-    public void onShowConversationClick(string tag)
-    {
-        HelpshiftSdk.getInstance().showConversation(new Dictionary<string, object>()
+        var config = new Dictionary<string, object>() { { "hs-custom-metadata", new Dictionary<string, object>(properties) } };
+        if (tag != null)
         {
-            { "hs-custom-metadata", new Dictionary<string, object>(properties) },
-            { "hs-tags", new string[] { tag } },
-        });
+            config["hs-tags"] = new string[] { tag };
+        }
+        HelpshiftSdk.getInstance().showConversation(config);
     }
 
     public void onShowFAQsClick()

@@ -19,7 +19,7 @@ public class IngameUIManager : MonoBehaviourInstance<IngameUIManager>
 
     public void ShowTooltip(string text, Vector2 position, float duration, PanelTooltip.ArrowDirection direction)
     {
-        tooltip.Show(text, position, duration, direction);
+        tooltip.Show(text, position, duration);
     }
 
     public void HideTooltip()
@@ -29,7 +29,7 @@ public class IngameUIManager : MonoBehaviourInstance<IngameUIManager>
 
     public void ShowCastingUI(float time, string icon, string text, Action callback, bool isForceCancel)
     {
-        MonoBehaviourInstance<CastingUI>.inst.Show(time, icon, text, callback, isForceCancel, CastingType.SKILL);
+        MonoBehaviourInstance<CastingUI>.inst.Show(time, icon, text, callback, CastingType.SKILL);
     }
 
     public void HideCastingUI()

@@ -3,8 +3,8 @@ using BlackSurvival.Model;
 using UnityEngine;
 
 /// <summary>
-/// The corpse of a defeated enemy: its name, picture and dropped items; a click on an item loots it, and what is left
-/// when the panel closes goes to the remember box.
+/// The corpse of a defeated enemy: its name, picture and dropped items, which go to the remember box when the panel
+/// closes.
 /// </summary>
 public class Ingame_Corpse : Ingame_Panel<Ingame_Corpse>
 {
@@ -51,24 +51,7 @@ public class Ingame_Corpse : Ingame_Panel<Ingame_Corpse>
 
     public void SetupCorpseItems(List<FieldItem> items)
     {
-        this.items = items != null ? new List<FieldItem>(items) : new List<FieldItem>();
-        RefreshItems();
-    }
-
-    public void OnClickItem(GameObject slot)
-    {
-        int index = int.Parse(slot.name.Split('_')[1]);
-        if (index >= items.Count)
-        {
-            return;
-        }
-
-        SoundManager.Instance.PlaySoundFX(SoundFXType.UI_BTN_WEAK);
-        if (Ingame_Socket.Instance != null)
-        {
-            Ingame_Socket.Instance.TakeItem(items[index].fieldItemCode);
-        }
-        items.RemoveAt(index);
+        this.items = items ?? new List<FieldItem>();
         RefreshItems();
     }
 

@@ -18,12 +18,10 @@ public class Ingame_MiniMap : Ingame_Panel<Ingame_MiniMap>
 
     protected override void _OnDestroy()
     {
-        Ingame.inst.eventManager.OnUpdateField -= Refresh;
-    }
-
-    protected override void OnOpen()
-    {
-        Refresh();
+        if (Ingame.inst != null)
+        {
+            Ingame.inst.eventManager.OnUpdateField -= Refresh;
+        }
     }
 
     public void OnClickArea(GameObject area)

@@ -20,8 +20,6 @@ public class Ingame_Socket : MonoBehaviour
 
     public static Ingame_Socket Instance { get; private set; }
 
-    public bool isChatRestricted;
-
     private Ingame ingame;
     private WebSocket webSocket;
     private bool isOpen;
@@ -58,7 +56,6 @@ public class Ingame_Socket : MonoBehaviour
     {
         startedFromLobby = !isRejoin;
         loadSceneOnJoin = loadScene;
-        this.isChatRestricted = isChatRestricted;
 
         string url = ApiConstants.RootHttpsUrl.Replace("https://", "wss://").Replace("http://", "ws://").TrimEnd('/') + "/ingame";
         webSocket = new WebSocket(new Uri(url));
@@ -127,11 +124,6 @@ public class Ingame_Socket : MonoBehaviour
     public void UseItem(string fieldItemCode)
     {
         Send("useItem", new { fieldItemCode });
-    }
-
-    public void TakeItem(string fieldItemCode)
-    {
-        Send("takeItem", new { fieldItemCode });
     }
 
     public void UseFieldSkill(CharacterSkillContext context)

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The item tree navigator; its list is opened and closed by its button.
+/// The item tree navigator; while its list is open the event banners move aside.
 /// </summary>
 public class Ingame_TreeNavigator : MonoBehaviourInstance<Ingame_TreeNavigator>
 {
@@ -16,11 +16,5 @@ public class Ingame_TreeNavigator : MonoBehaviourInstance<Ingame_TreeNavigator>
     public bool IsListOpened()
     {
         return list.activeSelf;
-    }
-
-    public void OnClickList()
-    {
-        SoundManager.Instance.PlaySoundFX(SoundFXType.UI_BTN_WEAK);
-        list.SetActive(!list.activeSelf);
     }
 }

@@ -40,31 +40,10 @@ public static class LobbyResult
     public static void SetSelctedCharacter(Character character)
     {
         selectedChar = character;
-        PutCharacter(character);
     }
 
     public static void SetEnterCharacterFromServer(Character character)
     {
         enterChar = character;
-        PutCharacter(character);
-    }
-
-    private static void PutCharacter(Character character)
-    {
-        if (charList == null)
-        {
-            return;
-        }
-
-        int index = charList.FindIndex(x => x.characterClass == character.characterClass);
-
-        if (index < 0)
-        {
-            charList.Add(character);
-        }
-        else
-        {
-            charList[index] = character;
-        }
     }
 }

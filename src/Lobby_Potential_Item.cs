@@ -33,17 +33,9 @@ public class Lobby_Potential_Item : MonoBehaviour
     /// </summary>
     public void RequestChance(int skillId)
     {
-        Lobby_Request_Manager.inst.LoadingOn();
         HttpRequest req = HttpRequestFactory.Put(ApiConstants.Url("/users/{0}/potentialSkills/{1}", LobbyResult.user.userNum, skillId));
-        RequestDelegate.request<UserApi.ModifyResult>(req, (err, res) =>
+        Lobby_Request_Manager.inst.Request<UserApi.ModifyResult>(req, res =>
         {
-            Lobby_Request_Manager.inst.LoadingOff();
-            if (err != null)
-            {
-                ArchLogger.Error(err.message);
-                return;
-            }
-
             LobbyResult.SetUser(res.user);
             Lobby_Tab_Shop_Potential.Instance.RefeshTotalUIDataInThisPanel();
         });

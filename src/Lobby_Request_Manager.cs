@@ -41,20 +41,17 @@ public class Lobby_Request_Manager : MonoBehaviourInstance<Lobby_Request_Manager
 
     public void SetBGM(bool isOn, Action callback)
     {
-        var user = LobbyResult.user;
-        Modify(UserApi.modify(user.userNum, user.activeCharacterNum, user.receivePushMsg, user.termsAgree, isOn, user.soundEffect, user.lastword, user.watchword, user.appLanguageCode, user.tutorialProgress), callback);
+        Modify(isOn, LobbyResult.user.soundEffect, LobbyResult.user.appLanguageCode, callback);
     }
 
     public void SetFX(bool isOn, Action callback)
     {
-        var user = LobbyResult.user;
-        Modify(UserApi.modify(user.userNum, user.activeCharacterNum, user.receivePushMsg, user.termsAgree, user.bgm, isOn, user.lastword, user.watchword, user.appLanguageCode, user.tutorialProgress), callback);
+        Modify(LobbyResult.user.bgm, isOn, LobbyResult.user.appLanguageCode, callback);
     }
 
     public void SetLanguae(string languageCode, Action callback)
     {
-        var user = LobbyResult.user;
-        Modify(UserApi.modify(user.userNum, user.activeCharacterNum, user.receivePushMsg, user.termsAgree, user.bgm, user.soundEffect, user.lastword, user.watchword, languageCode, user.tutorialProgress), callback);
+        Modify(LobbyResult.user.bgm, LobbyResult.user.soundEffect, languageCode, callback);
     }
 
     public void SetUserInit(Action callback)
@@ -92,8 +89,10 @@ public class Lobby_Request_Manager : MonoBehaviourInstance<Lobby_Request_Manager
         Request<object>(HttpRequestFactory.Open("DELETE", ApiConstants.Url("/mails/{0}", selectedMailNum), null), res => selectedMailNum = 0);
     }
 
-    private void Modify(HttpRequest req, Action callback)
+    private void Modify(bool bgm, bool soundEffect, string languageCode, Action callback)
     {
+        var user = LobbyResult.user;
+        HttpRequest req = UserApi.modify(user.userNum, user.activeCharacterNum, user.receivePushMsg, user.termsAgree, bgm, soundEffect, user.lastword, user.watchword, languageCode, user.tutorialProgress);
         Request<UserApi.ModifyResult>(req, res =>
         {
             LobbyResult.SetUser(res.user);
@@ -101,7 +100,7 @@ public class Lobby_Request_Manager : MonoBehaviourInstance<Lobby_Request_Manager
         });
     }
 
-    private void Request<T>(HttpRequest req, Action<T> onSuccess) where T : class
+    public void Request<T>(HttpRequest req, Action<T> onSuccess) where T : class
     {
         LoadingOn();
         RequestDelegate.request<T>(req, (err, res) =>

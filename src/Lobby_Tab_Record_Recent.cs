@@ -12,17 +12,9 @@ public class Lobby_Tab_Record_Recent : MonoBehaviour
 
     public void RefeshTotalUIDataInThisPanel()
     {
-        Lobby_Request_Manager.inst.LoadingOn();
         HttpRequest req = HttpRequestFactory.Get(ApiConstants.Url("/users/{0}/battleRecords", LobbyResult.user.userNum));
-        RequestDelegate.request<RecentRecordResult>(req, (err, res) =>
+        Lobby_Request_Manager.inst.Request<RecentRecordResult>(req, res =>
         {
-            Lobby_Request_Manager.inst.LoadingOff();
-            if (err != null)
-            {
-                ArchLogger.Error(err.message);
-                return;
-            }
-
             UIGrid grid = transform.FindChild("Scroll_Record_Recent/Grid").GetComponent<UIGrid>();
             NGUITools.DestroyChildren(grid.transform);
             GameObject prefab = Resources.Load<GameObject>("Prefabs/Lobby_Record_Recent_Row");

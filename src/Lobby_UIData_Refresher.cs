@@ -40,20 +40,17 @@ public class Lobby_UIData_Refresher : MonoBehaviourInstance<Lobby_UIData_Refresh
 
     public void RefreshUIDataInSettingManBGM()
     {
-        if (Lobby_Setting_Main.Instance != null)
-            Lobby_Setting_Main.Instance.RefeshUI_BGM();
+        Lobby_Setting_Main.Instance.RefeshUI_BGM();
     }
 
     public void RefreshUIDataInSettingManFX()
     {
-        if (Lobby_Setting_Main.Instance != null)
-            Lobby_Setting_Main.Instance.RefeshUI_FX();
+        Lobby_Setting_Main.Instance.RefeshUI_FX();
     }
 
     public void RefreshUIDataInSettingLanguage()
     {
-        if (Lobby_Setting_Main.Instance != null)
-            Lobby_Setting_Main.Instance.RefreshUI_Language();
+        Lobby_Setting_Main.Instance.RefreshUI_Language();
     }
 
     public void RefreshUIDataInTabPurchaseCurrency()

@@ -31,17 +31,16 @@ public class PlayerContext
     }
 
     /// <summary>
-    /// The weapon type the character is most familiar with (types 1 to 7, BLADE_STAB not being one of its own).
+    /// The weapon type the character is most familiar with, BLADE to THROW (BLADE_STAB is not a familiarity of its own).
     /// </summary>
     public WeaponType topFamiliarityType
     {
         get
         {
-            WeaponType top = WeaponType.NONE;
-            for (int i = 1; i < 8; i++)
+            WeaponType top = WeaponType.BLADE;
+            for (WeaponType weaponType = WeaponType.BOW; weaponType <= WeaponType.THROW; weaponType++)
             {
-                var weaponType = (WeaponType)i;
-                if (weaponType != WeaponType.BLADE_STAB && (top == WeaponType.NONE || GetFamiliarity(weaponType) > GetFamiliarity(top)))
+                if (GetFamiliarity(weaponType) > GetFamiliarity(top))
                 {
                     top = weaponType;
                 }

@@ -70,8 +70,6 @@ public class PopUpControl : MonoBehaviour
     private void ConnectButton(GameObject button)
     {
         UIButtonMessage message = button.GetComponent<UIButtonMessage>();
-        if (message == null)
-            message = button.AddComponent<UIButtonMessage>();
         message.target = gameObject;
         message.functionName = "OnClickPopUp";
     }

@@ -45,7 +45,7 @@ public class RequestDelegate : SingletonMonoBehaviour<RequestDelegate>
 
             if (callback != null)
             {
-                callback(error, error == null ? result : null);
+                callback(error, result);
             }
         }
     }

@@ -1,30 +1,17 @@
 using BlackSurvival.Model;
-using UnityEngine;
 
 /// <summary>
 /// Plays music, effects and voices by their sound event path, honouring the player's music and
-/// effect settings; keeps what plays (no sound device here).
+/// effect settings; keeps which music plays and logs each sound (no sound device here).
 /// </summary>
-public class SoundManager : MonoBehaviour
+public class SoundManager : SingletonMonoBehaviour<SoundManager>
 {
-    private static SoundManager instance;
-
-    public static SoundManager Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                var go = new GameObject("SoundManager");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<SoundManager>();
-            }
-            return instance;
-        }
-    }
-
     public string playingBGM;
-    public string lastPlayed;
+
+    protected override void OnAwakeSingleton()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
 
     private static bool IsBGMOn
     {
@@ -97,7 +84,6 @@ public class SoundManager : MonoBehaviour
 
     private void Play(string eventPath)
     {
-        lastPlayed = eventPath;
         ArchLogger.Debug("[SoundManager] " + eventPath);
     }
 }

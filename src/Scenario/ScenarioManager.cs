@@ -6,21 +6,13 @@ namespace Scenario
     /// </summary>
     public class ScenarioManager : MonoBehaviourInstance<ScenarioManager>
     {
-        private ScenarioGameContext context;
-
         protected override void _Awake()
         {
-            context = new ScenarioGameContext();
-            new Ingame(context);
+            new Ingame(new ScenarioGameContext());
         }
 
-        /// <summary>
-        /// Stops the scenario for good: reserved results are dropped and the manager goes away.
-        /// </summary>
         public void Release()
         {
-            context.actionResultStack.Clear();
-            StopAllCoroutines();
             Destroy(this);
         }
     }

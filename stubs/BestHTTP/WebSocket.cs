@@ -22,7 +22,6 @@ namespace BestHTTP.WebSocket
         public OnWebSocketErrorDelegate OnError;
 
         public Uri Uri { get; private set; }
-        public bool IsOpen { get { return socket.State == WebSocketState.Open; } }
 
         private readonly ClientWebSocket socket = new ClientWebSocket();
         private readonly object sendLock = new object();

@@ -7,9 +7,9 @@ namespace DG.Tweening
     public class DOTweenComponent : MonoBehaviour
     {
         static DOTweenComponent instance;
-        static readonly List<Tween> tweens = new List<Tween>();
+        static readonly List<Tweener> tweens = new List<Tweener>();
 
-        internal static void Add(Tween tween)
+        internal static void Add(Tweener tween)
         {
             if (instance == null)
             {
@@ -21,23 +21,17 @@ namespace DG.Tweening
             tweens.Add(tween);
         }
 
-        internal static int Kill(Component target, bool complete)
+        internal static void Kill(Component target)
         {
-            int count = 0;
-            foreach (Tween tween in tweens.ToArray())
+            foreach (Tweener tween in tweens)
             {
-                if (tween.killed || tween.target != target) continue;
-                if (complete) tween.Complete();
-                tween.killed = true;
-                count++;
+                if (tween.target == target) tween.killed = true;
             }
-            tweens.RemoveAll(t => t.killed);
-            return count;
         }
 
         void Update()
         {
-            foreach (Tween tween in tweens.ToArray())
+            foreach (Tweener tween in tweens.ToArray())
             {
                 if (!tween.killed) tween.Advance(Time.deltaTime);
             }

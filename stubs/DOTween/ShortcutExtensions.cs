@@ -22,9 +22,9 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return LocalMove(target, from => endValue, duration, snapping);
+            return LocalMove(target, from => endValue, duration, false);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
@@ -32,9 +32,9 @@ namespace DG.Tweening
             return LocalMove(target, from => new Vector3(endValue, from.y, from.z), duration, snapping);
         }
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return LocalMove(target, from => new Vector3(from.x, endValue, from.z), duration, snapping);
+            return LocalMove(target, from => new Vector3(from.x, endValue, from.z), duration, false);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -47,7 +47,7 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity)
         {
             return new Tweener(target, duration, () =>
             {
@@ -56,14 +56,14 @@ namespace DG.Tweening
                 {
                     float wave = (float)Math.Sin(t * Math.PI * vibrato);
                     if (wave < 0f) wave *= elasticity;
-                    target.localPosition = Lerp(start, start + punch, wave * (1f - t), snapping);
+                    target.localPosition = Lerp(start, start + punch, wave * (1f - t), false);
                 };
             });
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static void DOKill(this Component target)
         {
-            return DOTweenComponent.Kill(target, complete);
+            DOTweenComponent.Kill(target);
         }
     }
 }

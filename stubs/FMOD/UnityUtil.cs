@@ -1,13 +1,13 @@
-// Stand-in for FMOD Studio's UnityUtil: there is no native sound library to load, so loading only records that it was asked for.
+// Stand-in for FMOD Studio's UnityUtil: there is no native sound library to load, so loading is only logged.
+using UnityEngine;
+
 namespace FMOD.Studio
 {
     public static class UnityUtil
     {
-        public static bool LowLevelBinaryLoaded { get; private set; }
-
         public static void ForceLoadLowLevelBinary()
         {
-            LowLevelBinaryLoaded = true;
+            Debug.Log("[FMOD] ForceLoadLowLevelBinary");
         }
     }
 }

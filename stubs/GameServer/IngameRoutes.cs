@@ -1,5 +1,4 @@
-// Stand-in game server: the in-game websocket (/ingame). It keeps one match for the connected player (character, bag,
-// equipment, stance, skills, one monster and one player opponent) and answers each message plainly.
+// Stand-in game server: the in-game websocket (/ingame), one match for the connected player answered plainly.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,7 +59,6 @@ namespace GameServer
             // SearchMonsterClass, or the opponent when it is 0.
             public List<int> SearchItems;
             public int SearchMonsterClass;
-            public JArray Loot = new JArray();
             public bool Started;
             public int LeftTime = 600;
             public int FieldType = 1;
@@ -104,7 +102,6 @@ namespace GameServer
                 });
                 SearchItems = new List<int> { 1001 };
                 SearchMonsterClass = 1;
-                Loot = new JArray();
                 Started = false;
                 Kills = 0;
                 MonsterClass = 0;
@@ -201,16 +198,8 @@ namespace GameServer
                     case "useItem":
                         await UseItem((string)data["fieldItemCode"], ability);
                         break;
-                    case "takeItem":
-                        JToken loot = Loot.FirstOrDefault(x => (string)x["fieldItemCode"] == (string)data["fieldItemCode"]);
-                        if (loot != null && AddToInventory((JObject)loot))
-                        {
-                            loot.Remove();
-                        }
-                        await Send("state", new JObject { ["inventory"] = Inventory });
-                        break;
                     case "useFieldSkill":
-                        await Send("field", new JObject { ["me"] = Me, ["skillStatus"] = SkillStatus(data["specialty"]), ["fieldSkillResult"] = true });
+                        await Send("field", new JObject { ["me"] = Me, ["skillStatus"] = SkillStatus(data["specialty"]) });
                         break;
                     case "viewFieldSkill":
                         await Send("field", new JObject());
@@ -346,8 +335,7 @@ namespace GameServer
                 if (enemyHealth <= 0)
                 {
                     Kills++;
-                    Loot = new JArray(NewItem(1001));
-                    reply["items"] = Loot;
+                    reply["items"] = new JArray(NewItem(1001));
                     myResult = FightResult("NOT_ATTACKED", 0, true);
                 }
                 else

@@ -37,7 +37,6 @@ namespace GameServer
             public readonly JArray BattleRecords = JArray.FromObject(new[] { new { rank = 3, killCount = 2 }, new { rank = 1, killCount = 5 } });
             public JObject Ranking = JObject.FromObject(new { rank = 120, rankPoint = 1350, battleRecord = new { rank = 1, killCount = 5 } });
             public readonly HashSet<string> PayloadTokens = new HashSet<string>();
-            public readonly List<long> DeletedMails = new List<long>();
         }
 
         // The lobby state of the server started last.
@@ -86,11 +85,7 @@ namespace GameServer
                 state.User["activatedPotentialSkillId"] = 0;
                 return null;
             }));
-            app.MapDelete("/mails/{mailNum:long}", (long mailNum) => ServerState.Reply(state, () =>
-            {
-                data.DeletedMails.Add(mailNum);
-                return null;
-            }));
+            app.MapDelete("/mails/{mailNum:long}", () => ServerState.Reply(state, () => null));
             app.MapGet("/users/{userNum:long}/potentialSkills", () => ServerState.Reply(state, () => new JObject { ["list"] = data.PotentialSkills }));
             app.MapPut("/users/{userNum:long}/potentialSkills/{skillId:int}", (int skillId) => ServerState.Reply(state, () =>
             {

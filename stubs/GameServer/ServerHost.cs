@@ -1,5 +1,4 @@
-// Stand-in for the game's own server and its download server (outside code that can't be had here):
-// ASP.NET Core on 127.0.0.1 with a port chosen at start, answering the routes the game calls from ServerState.
+// Stand-in for the game's own server and its download server: ASP.NET Core on 127.0.0.1 with a port chosen at start, answering the routes the game calls from ServerState.
 using System;
 using System.IO;
 using System.Linq;

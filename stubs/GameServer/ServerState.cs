@@ -61,12 +61,12 @@ namespace GameServer
 
         public static IResult Ok(object rst)
         {
-            return Reply(200, "", 0, rst);
+            return Reply(200, "", rst);
         }
 
-        public static IResult Fail(int cod, string msg, int eac = 0)
+        public static IResult Fail(int cod, string msg)
         {
-            return Reply(cod, msg, eac, null);
+            return Reply(cod, msg, null);
         }
 
         public static async Task<JObject> Body(HttpContext ctx)
@@ -82,9 +82,9 @@ namespace GameServer
                 return ServerState.Ok(rst()?.DeepClone());
         }
 
-        static IResult Reply(int cod, string msg, int eac, object rst)
+        static IResult Reply(int cod, string msg, object rst)
         {
-            var envelope = new JObject { ["cod"] = cod, ["msg"] = msg, ["eac"] = eac };
+            var envelope = new JObject { ["cod"] = cod, ["msg"] = msg, ["eac"] = 0 };
             if (rst != null)
                 envelope["rst"] = rst as JToken ?? JToken.FromObject(rst);
             return Results.Text(envelope.ToString(Formatting.None), "application/json");

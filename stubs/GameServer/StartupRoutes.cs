@@ -1,5 +1,4 @@
-// Stand-in game server: the startup routes (GET /init) and the download server the game's asset bundles come from
-// (each src/Bundles/<Name> folder zipped and gzipped, served under the file name the game asks for).
+// Stand-in game server: the startup route (GET /init) and the download server of the game's asset bundles (each src/Bundles/<Name> folder zipped and gzipped, served under the file name the game asks for).
 using System;
 using System.IO;
 using System.IO.Compression;

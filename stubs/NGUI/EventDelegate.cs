@@ -60,13 +60,6 @@ public class EventDelegate
         return ed;
     }
 
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-    {
-        EventDelegate ed = new EventDelegate(callback);
-        Set(list, ed);
-        return ed;
-    }
-
     public static void Set(List<EventDelegate> list, EventDelegate ed)
     {
         list.Clear();

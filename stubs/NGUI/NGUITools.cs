@@ -24,8 +24,6 @@ public static class NGUITools
 
     public static GameObject GetRoot(GameObject go)
     {
-        Transform t = go.transform;
-        while (t.parent != null) t = t.parent;
-        return t.gameObject;
+        return go.transform.root.gameObject;
     }
 }

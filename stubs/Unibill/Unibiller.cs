@@ -33,7 +33,6 @@ public static class Unibiller
             return;
         }
         List<PurchasableItem> items = JObject.Parse(inventory.text)["purchasableItems"].ToObject<List<PurchasableItem>>();
-        if (runtimeProducts != null) items.AddRange(runtimeProducts);
         foreach (PurchasableItem item in items) item.AvailableToPurchase = true;
         AllPurchasableItems = items.ToArray();
         onBillerReady?.Invoke(UnibillState.SUCCESS);

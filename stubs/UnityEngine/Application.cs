@@ -7,11 +7,8 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public enum SystemLanguage
@@ -24,9 +21,7 @@ namespace UnityEngine
 
     public enum DeviceType
     {
-        Unknown = 0,
         Handheld = 1,
-        Console = 2,
         Desktop = 3
     }
 
@@ -52,7 +47,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string version => "1.0.0";
-        public static bool isEditor => false;
 
         // The language of the current UI culture (English when it names none).
         public static SystemLanguage systemLanguage

@@ -10,7 +10,6 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         internal static readonly Dictionary<string, AssetBundle> loaded = new Dictionary<string, AssetBundle>();
-        private static readonly string[] textExtensions = { ".txt", ".json", ".xml", ".csv", ".bytes", ".html", ".htm", ".yaml", ".tsv", ".md" };
 
         private readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
@@ -60,8 +59,6 @@ namespace UnityEngine
             return found.FirstOrDefault(k => NaturalType(k) != null && type.IsAssignableFrom(NaturalType(k))) ?? found.FirstOrDefault();
         }
 
-        public Object LoadAsset(string assetName) => LoadAsset(assetName, typeof(Object));
-
         public T LoadAsset<T>(string assetName) where T : Object => LoadAsset(assetName, typeof(T)) as T;
 
         public Object LoadAsset(string assetName, Type type)
@@ -95,15 +92,12 @@ namespace UnityEngine
         // The asset type an entry's extension names, or null when the extension says nothing.
         private static Type NaturalType(string entry)
         {
-            string ext = Path.GetExtension(entry).ToLowerInvariant();
-            if (textExtensions.Contains(ext))
-                return typeof(TextAsset);
-            switch (ext)
+            switch (Path.GetExtension(entry).ToLowerInvariant())
             {
-                case ".png": case ".jpg": case ".tga": case ".psd": return typeof(Texture2D);
+                case ".bytes": case ".csv": case ".json": case ".xml": return typeof(TextAsset);
+                case ".png": return typeof(Texture2D);
                 case ".mat": return typeof(Material);
                 case ".prefab": return typeof(GameObject);
-                case ".shader": return typeof(Shader);
                 default: return null;
             }
         }

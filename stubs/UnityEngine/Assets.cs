@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: asset types (TextAsset with real text; blank Material, Texture, Shader, Sprite).
+// Stands in for the Unity engine: asset types (TextAsset with real text; blank Material, Texture, Shader).
 using System.Text;
 
 namespace UnityEngine
@@ -13,8 +13,6 @@ namespace UnityEngine
             data = bytes;
         }
 
-        public byte[] bytes => data;
-
         public string text
         {
             get
@@ -23,8 +21,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, bom, data.Length - bom);
             }
         }
-
-        public override string ToString() => text;
     }
 
     public class Shader : Object
@@ -44,10 +40,5 @@ namespace UnityEngine
     {
         public Shader shader = Shader.Find("Standard");
         public Texture mainTexture;
-    }
-
-    public class Sprite : Object
-    {
-        public Texture2D texture;
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string methodName;
         internal bool done;
         // A stopped coroutine never ends for the one waiting on it, as in Unity.
@@ -25,7 +24,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
         {
             this.owner = owner;
-            this.root = root;
             this.methodName = methodName;
             stack.Push(root);
         }
@@ -104,52 +102,15 @@ namespace UnityEngine
     {
     }
 
-    // Waits until the predicate is true (a coroutine runs any IEnumerator it yields until it ends).
-    public sealed class WaitUntil : IEnumerator
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public object Current => null;
-        public bool MoveNext() => !predicate();
-        public void Reset()
-        {
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
-        internal float progressValue;
 
         public bool isDone
         {
             get { return done; }
         }
 
-        public float progress
-        {
-            get { return done ? 1f : progressValue; }
-        }
-
         public bool allowSceneActivation { get; set; } = true;
-
-        private Action<AsyncOperation> onCompleted;
-
-        public event Action<AsyncOperation> completed
-        {
-            add { if (done) value(this); else onCompleted += value; }
-            remove { onCompleted -= value; }
-        }
-
-        internal void Finish()
-        {
-            done = true;
-            onCompleted?.Invoke(this);
-        }
     }
 }

@@ -20,10 +20,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         private readonly Transform mTransform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -59,7 +55,7 @@ namespace UnityEngine
 
         internal bool Live
         {
-            get { return !destroyed && activeState && (mTransform.parent == null ? !asset : mTransform.parent.gameObject.Live); }
+            get { return InScene && activeInHierarchy; }
         }
 
         public void SetActive(bool value)
@@ -89,14 +85,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null)
-                        AddComponent(t);
-                }
-            }
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
             components.Add(c);
@@ -142,11 +130,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             Component found = InChildren(type, includeInactive).FirstOrDefault();
@@ -155,19 +138,9 @@ namespace UnityEngine
             return found;
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return InChildren(type, includeInactive).ToArray();
         }
 
         private IEnumerable<Component> InChildren(Type type, bool includeInactive)
@@ -184,11 +157,6 @@ namespace UnityEngine
         public void SendMessage(string methodName)
         {
             Send(methodName, null, false, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Send(methodName, value, true, SendMessageOptions.RequireReceiver);
         }
 
         public void SendMessage(string methodName, SendMessageOptions options)
@@ -215,25 +183,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            string[] parts = name.Split('/');
-            bool fromRoot = name.StartsWith("/");
-            string first = parts.FirstOrDefault(p => p.Length > 0);
-            string[] rest = parts.Where(p => p.Length > 0).Skip(1).ToArray();
-            foreach (GameObject go in EngineHost.objects.ToArray())
-            {
-                if (go.name != first || !go.InScene || !go.activeInHierarchy || (fromRoot && go.transform.parent != null))
-                    continue;
-                Transform t = go.transform;
-                foreach (string p in rest)
-                {
-                    t = t.children.FirstOrDefault(c => c.name == p && c.gameObject.activeInHierarchy);
-                    if (t == null)
-                        break;
-                }
-                if (t != null)
-                    return t.gameObject;
-            }
-            return null;
+            return EngineHost.objects.FirstOrDefault(go => go.name == name && go.InScene && go.activeInHierarchy);
         }
     }
 }

@@ -53,16 +53,6 @@ namespace UnityEngine
             return null;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineHost.routines.RemoveAll(r => ReferenceEquals(r.owner, this) && r.root == routine && r.Stop());
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            EngineHost.routines.RemoveAll(r => ReferenceEquals(r.owner, this) && r == routine && r.Stop());
-        }
-
         public void StopCoroutine(string methodName)
         {
             EngineHost.routines.RemoveAll(r => ReferenceEquals(r.owner, this) && r.methodName == methodName && r.Stop());
@@ -91,11 +81,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.name == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineHost.invokes.Any(i => ReferenceEquals(i.owner, this));
         }
 
         public bool IsInvoking(string methodName)

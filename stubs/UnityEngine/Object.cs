@@ -55,32 +55,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Clone(original, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Clone(original, parent, instantiateInWorldSpace);
+            return Clone(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays);
+            return (T)Clone(original);
         }
 
         public static void Destroy(Object obj)
@@ -111,35 +91,15 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            return FindObjectsOfType(type).FirstOrDefault();
+            return EngineHost.objects.Where(go => go.InScene && go.activeInHierarchy).SelectMany(go => go.components)
+                .FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         }
 
-        private static Object[] FindObjectsOfType(Type type)
-        {
-            var found = new List<Object>();
-            foreach (GameObject go in EngineHost.objects.ToArray())
-            {
-                if (!go.InScene || !go.activeInHierarchy)
-                    continue;
-                if (type.IsInstanceOfType(go))
-                    found.Add(go);
-                found.AddRange(go.components.Where(c => !c.destroyed && type.IsInstanceOfType(c)));
-            }
-            return found.ToArray();
-        }
-
-        private static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        private static Object Clone(Object original)
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var copy = (Object)original.MemberwiseClone();
-                copy.id = ++nextId;
-                copy.objName = original.objName + "(Clone)";
-                return copy;
-            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(source, map);
             root.name = source.name + "(Clone)";
@@ -148,10 +108,7 @@ namespace UnityEngine
                 if (pair.Key is Component from && !(from is Transform))
                     CopyFields(from, (Component)pair.Value, map);
             }
-            if (parent != null)
-                root.transform.SetParent(parent, worldPositionStays);
-            else
-                root.Sync();
+            root.Sync();
             return map[original];
         }
 
@@ -187,16 +144,15 @@ namespace UnityEngine
             return go;
         }
 
-        // Copies what Unity serializes (public or [SerializeField] fields): values, strings, references (remapped into the
-        // copy), arrays and lists; other fields keep what the new component's initializers gave them.
+        // Copies what Unity serializes (public fields): values, strings, references (remapped into the copy), arrays and
+        // lists; other fields keep what the new component's initializers gave them.
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly
-                        || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (!f.IsPublic || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType))
                         continue;
                     object v = f.GetValue(from);
                     if (v is Object o)

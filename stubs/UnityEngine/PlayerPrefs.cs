@@ -54,7 +54,6 @@ namespace UnityEngine
             }
         }
 
-
         internal static void Forget()
         {
             lock (typeof(PlayerPrefs))
@@ -64,7 +63,10 @@ namespace UnityEngine
         public static void Save()
         {
             lock (typeof(PlayerPrefs))
-                File.WriteAllText(file ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonConvert.SerializeObject(Prefs));
+            {
+                string json = JsonConvert.SerializeObject(Prefs);
+                File.WriteAllText(file, json);
+            }
         }
     }
 }

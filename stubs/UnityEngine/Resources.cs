@@ -83,9 +83,7 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets()
         {
-            var op = new AsyncOperation();
-            op.Finish();
-            return op;
+            return new AsyncOperation { done = true };
         }
 
         internal static void Clear()

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: UnityEngine.SceneManagement (scenes are not written; the host makes a scene's root objects).
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
 
@@ -7,8 +6,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
@@ -21,7 +19,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         private static Scene active = new Scene { sceneName = "" };
-        private static readonly List<AsyncOperation> waiting = new List<AsyncOperation>();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -31,26 +28,22 @@ namespace UnityEngine.SceneManagement
         }
 
         // Completes at the end of the current frame (at once when no frame is running).
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string sceneName)
         {
-            EngineHost.AtEndOfFrame(() => Load(sceneName, mode));
+            EngineHost.AtEndOfFrame(() => Load(sceneName));
         }
 
         // Completes at the end of the next frame, once allowSceneActivation is true.
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            var op = new AsyncOperation { progressValue = 0.9f };
+            var op = new AsyncOperation();
             int frame = Time.frameCount;
-            waiting.Add(op);
             void Check()
             {
-                if (!waiting.Contains(op))
-                    return;
                 if (Time.frameCount > frame && op.allowSceneActivation)
                 {
-                    waiting.Remove(op);
-                    Load(sceneName, mode);
-                    op.Finish();
+                    Load(sceneName);
+                    op.done = true;
                 }
                 else
                     EngineHost.endOfFrame.Add(Check);
@@ -59,22 +52,17 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        private static void Load(string sceneName, LoadSceneMode mode)
+        private static void Load(string sceneName)
         {
-            var scene = new Scene { sceneName = sceneName };
-            if (mode == LoadSceneMode.Single)
-            {
-                foreach (GameObject go in EngineHost.objects.Where(o => o.transform.parent == null && o.InScene && !o.keepOnLoad).ToArray())
-                    EngineHost.Kill(go);
-                active = scene;
-            }
-            sceneLoaded?.Invoke(scene, mode);
+            foreach (GameObject go in EngineHost.objects.Where(o => o.transform.parent == null && o.InScene && !o.keepOnLoad).ToArray())
+                EngineHost.Kill(go);
+            active = new Scene { sceneName = sceneName };
+            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
 
         internal static void ResetScenes()
         {
             active = new Scene { sceneName = "" };
-            waiting.Clear();
             sceneLoaded = null;
         }
     }

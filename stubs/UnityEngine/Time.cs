@@ -13,7 +13,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float time => (float)timeD;
         public static float deltaTime => EngineHost.FrameTime * timeScale;
-        public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float realtimeSinceStartup => (float)real.Elapsed.TotalSeconds;
 
         internal static void Advance()

@@ -24,7 +24,6 @@ namespace Valvador.Http
         private volatile bool aborted;
         private long totalRead;
         private string downloadPath;
-        private Task task;
 
         public string Method { get; private set; }
         public string Url { get; private set; }
@@ -81,12 +80,12 @@ namespace Valvador.Http
             Send();
         }
 
-        public void Send()
+        private void Send()
         {
-            if (task == null && state == HttpRequestStates.Initialized)
+            if (state == HttpRequestStates.Initialized)
             {
                 state = HttpRequestStates.Sending;
-                task = Task.Run(Run);
+                Task.Run(Run);
             }
         }
 
@@ -99,7 +98,6 @@ namespace Valvador.Http
                 using (HttpResponseMessage response = await client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, cancel.Token))
                 {
                     StatusCode = (int)response.StatusCode;
-                    state = HttpRequestStates.Receiving;
 
                     var raw = new MemoryStream();
                     var buffer = new byte[81920];
@@ -178,7 +176,7 @@ namespace Valvador.Http
 
             aborted = true;
 
-            if (task == null)
+            if (state == HttpRequestStates.Initialized)
             {
                 ResultState = HttpResultStates.Aborted;
                 state = HttpRequestStates.Completed;

@@ -4,7 +4,6 @@ namespace Valvador.Http
     {
         Initialized,
         Sending,
-        Receiving,
         Completed,
     }
 }
