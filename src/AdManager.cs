@@ -7,17 +7,13 @@ public class AdManager
 {
     public static readonly AdManager inst = new AdManager();
 
-    public bool isInitialized = false;
-    public bool isAdReady = false;
-
     public bool Init()
     {
-        isInitialized = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
-        return isInitialized;
+        return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
     }
 
     public void Fetch()
     {
-        isAdReady = isInitialized;
+        ArchLogger.Log("[AdManager] Fetch");
     }
 }

@@ -9,7 +9,11 @@ public static class ApiConstants
 
     public static string RootHttpsUrl
     {
-        get { return (serverUrl ?? Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? string.Empty).TrimEnd('/'); }
+        get
+        {
+            string url = serverUrl != null ? serverUrl : Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            return url != null ? url.TrimEnd('/') : string.Empty;
+        }
     }
 
     public static void SetServerUrl(string uri)

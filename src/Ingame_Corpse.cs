@@ -51,7 +51,7 @@ public class Ingame_Corpse : Ingame_Panel<Ingame_Corpse>
 
     public void SetupCorpseItems(List<FieldItem> items)
     {
-        this.items = items ?? new List<FieldItem>();
+        this.items = items != null ? items : new List<FieldItem>();
         RefreshItems();
     }
 

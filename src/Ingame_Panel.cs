@@ -27,7 +27,11 @@ public abstract class Ingame_Panel : MonoBehaviour
 
     private void Awake()
     {
-        uiPanel = GetComponent<UIPanel>() ?? gameObject.AddComponent<UIPanel>();
+        uiPanel = GetComponent<UIPanel>();
+        if (uiPanel == null)
+        {
+            uiPanel = gameObject.AddComponent<UIPanel>();
+        }
         SetInstance(true);
         Singleton<IngamePanelManager>.inst.Register(this);
         _Awake();

@@ -1,13 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps the sound banks loaded from the downloaded bundles (the voice bank is in the player's
+/// Loads the sound banks from the downloaded bundles (the voice bank is in the player's
 /// language); lives across scenes.
 /// </summary>
 public class SoundLoader : MonoBehaviourInstance<SoundLoader>
 {
-    public TextAsset voiceBank;
-
     protected override void _Awake()
     {
         DontDestroyOnLoad(gameObject);
@@ -15,11 +13,12 @@ public class SoundLoader : MonoBehaviourInstance<SoundLoader>
 
     public void LoadBanks()
     {
-        voiceBank = SingletonMonoBehaviour<AssetBundleManager>.Instance.LoadFrom<TextAsset>("SoundVoice", "Voice");
+        TextAsset voiceBank = SingletonMonoBehaviour<AssetBundleManager>.Instance.LoadFrom<TextAsset>("SoundVoice", "Voice");
+        ArchLogger.Log("[SoundLoader] LoadBanks: voice bank " + (voiceBank != null ? voiceBank.name : "missing"));
     }
 
     public void UnloadVoiceBank()
     {
-        voiceBank = null;
+        ArchLogger.Log("[SoundLoader] UnloadVoiceBank");
     }
 }

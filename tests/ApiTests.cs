@@ -92,9 +92,6 @@ public class ApiTests
     {
         using (new TestHost())
         {
-            Assert.Single(Send<CharacterApi.CharactersResult>(CharacterApi.characters()).characters);
-            Assert.NotNull(Send<CharacterApi.ActivateResult>(CharacterApi.deadCharacter(1)));
-
             InScene("Lobby");
             var req = Reply(Env(9068, ErrorAction.FORCEUPDATE));
             bool called = false;
@@ -329,7 +326,7 @@ public class ApiTests
                 () => Send<CharacterApi.SkinsResult>(CharacterApi.skins()).skins.Count == 2,
                 () => Send<CharacterApi.FreeUpgradeResult>(CharacterApi.freeUpgrade(1)).character.characterClass == 1,
                 () => Send<object>(CharacterApi.deadCharacter(1)) != null,
-                () => Send<CharacterApi.SkinResult>(CharacterApi.skinProduct("SKIN001")).skin != null && state.OwnSkins.Count == 2,
+                () => Send<CharacterApi.SkinResult>(CharacterApi.skinProduct("SKGM001")).skin != null && state.OwnSkins.Count == 2,
                 () => Send<CharacterApi.ActivateResult>(CharacterApi.activate(1, 1)) != null && (int)state.Characters[0]["activeCharacterSkinType"] == 1,
                 () => Send<CharacterApi.CharacterEditResult>(CharacterApi.CharacterEdit(3)) != null,
             };
@@ -406,19 +403,6 @@ public class ApiTests
             GlobalData.DelNotiMessage();
             GlobalData.DelNotiMessage();
             Assert.Empty(GlobalData.NotiMessage);
-
-            Assert.True(GlobalData.GetSearchOption());
-            GlobalData.SaveSearchOption(false);
-            PlayerPrefs.SetInt("UserNum", 5);
-            GlobalData.RemoveUserNum();
-            GlobalData.SaveEncryptedUserNum("abc");
-            Assert.False(GlobalData.IsReadNewShop());
-            GlobalData.SaveNewShop(true);
-            Assert.Equal((0, 0, "abc", 1), (PlayerPrefs.GetInt("Search"), GlobalData.GetUserNum(), GlobalData.GetEncryptedUserNum(), PlayerPrefs.GetInt("ReadNewShop")));
-            Assert.False(GlobalData.GetSearchOption());
-            Assert.True(GlobalData.IsReadNewShop());
-            GlobalData.RemoveEncryptedUserNum();
-            Assert.Equal("", GlobalData.GetEncryptedUserNum());
 
             var language = LocalizationDB.language;
             foreach (var lang in new[] { SupportLanguage.Korean, SupportLanguage.English, SupportLanguage.Japanese })

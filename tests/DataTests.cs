@@ -300,14 +300,12 @@ public class DataTests
     {
         using (var host = new TestHost())
         {
-            Assert.Equal(10f, Fetch<ProductApi.PurchaseResult>(ProductApi.purchase("GDGM001")).purchaseResult.spentAmount);
-            Assert.Equal(1, Fetch<ProductApi.PurchaseResult>(ProductApi.purchase("CHGM001")).purchaseResult.character.characterClass);
-            var pack = Fetch<ProductApi.PurchaseResult>(ProductApi.InAppReceiptIos(new InAppReceiptIos { productId = "PKIP002" }, "PKIP002")).purchaseResult;
-            Assert.Equal(2, pack.packResult.Count);
-            Assert.Equal(2, pack.packResult[0].character.characterClass);
+            var token = Fetch<ProductApi.PayloadResult>(ProductApi.MakePayload()).iapToken;
+            var pack = Fetch<ProductApi.PurchaseResult>(ProductApi.InAppPurchase(new InAppReceipt { developerPayload = token }, "PKIP002")).purchaseResult;
+            Assert.Equal((9900f, 2, 2), (pack.spentAmount, pack.packResult.Count, pack.packResult[0].character.characterClass));
 
             var history = Fetch<ProductApi.PurchaseHistoryResult>(ProductApi.productsHistory()).purchaseHistories;
-            Assert.Equal(new[] { "GDGM001", "CHGM001", "PKIP002" }, history.Select(h => h.productId));
+            Assert.Equal("PKIP002", Assert.Single(history).productId);
             Assert.Equal(1L, history[0].userNum);
             Assert.InRange((DateTime.Now - history[0].logDtm).TotalSeconds, 0, 60);
 

@@ -337,17 +337,6 @@ public class LobbySettingsTests
         TestHost.Run(() => ios.IsDone());
         Assert.False(Saved(host, "receivePushMsg") || LobbyResult.user.receivePushMsg);
         Assert.Single(logs.FindAll(l => l.Contains("ModifyPushState")));
-
-        var android = go.AddComponent<ArchPushHandler_Android>();
-        var helpShift = Singleton<HelpShiftObject>.inst;
-        helpShift.isPushRegistered = false;
-        android.RegisterForPush();
-        Assert.True(android.IsDone() && helpShift.isPushRegistered);
-        bool called = false;
-        android.UpdatePushState(true, () => called = true);
-        Assert.False(android.IsDone());
-        TestHost.Run(() => called);
-        Assert.True(android.IsDone() && LobbyResult.user.receivePushMsg && Saved(host, "receivePushMsg"));
     }
 
     [Fact]

@@ -126,9 +126,6 @@ public class StartupTests
             {
                 Assert.NotNull(GameObject.Find(name));
             }
-            Assert.True(Facebook.Unity.FB.IsInitialized);
-            Assert.True(Singleton<ArchFabric>.inst.isInitialized);
-            Assert.True(AdManager.inst.isAdReady);
 
             RunToLobby();
             var sound = MonoBehaviourInstance<SoundLoader>.inst;

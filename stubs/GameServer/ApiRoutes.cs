@@ -105,13 +105,22 @@ namespace GameServer
             app.MapGet("/characters/skins", () => ServerState.Reply(state, () => new JObject { ["skins"] = state.Skins }));
             app.MapGet("/users/{userNum:long}/freeUpgradeCharacter", () => ServerState.Reply(state, () => new JObject { ["character"] = ActiveCharacter(state) }));
             app.MapGet("/users/{userNum:long}/deadCharacter", () => ServerState.Ok(null));
-            app.MapGet("/characters/skins/product/{pid}", (string pid) => ServerState.Reply(state, () =>
+            app.MapGet("/characters/skins/product/{pid}", (string pid) =>
             {
-                var skin = state.Skins.FirstOrDefault(s => (string)s["productId"] == pid);
-                if (skin != null && !state.OwnSkins.Any(s => JToken.DeepEquals(s, skin)))
-                    state.OwnSkins.Add(skin.DeepClone());
-                return new JObject { ["skin"] = skin };
-            }));
+                lock (state.Lock)
+                {
+                    var skin = state.Skins.FirstOrDefault(s => (string)s["productId"] == pid);
+                    var product = LobbyRoutes.FindProduct(state, pid);
+                    if (skin == null || product == null)
+                        return ServerState.Fail(LobbyRoutes.UnknownError, "no such skin product " + pid);
+                    var refused = LobbyRoutes.Pay(state, (string)product["pmt"], (int)product["opr"]);
+                    if (refused != null)
+                        return refused;
+                    if (!state.OwnSkins.Any(s => JToken.DeepEquals(s, skin)))
+                        state.OwnSkins.Add(skin.DeepClone());
+                    return ServerState.Ok(new JObject { ["skin"] = skin.DeepClone() });
+                }
+            });
             app.MapPut("/characters/{characterNum:long}/{skinType:int}", (long characterNum, int skinType) => ServerState.Reply(state, () =>
             {
                 state.User["activeCharacterNum"] = characterNum;

@@ -13,7 +13,8 @@ namespace GameServer
     public static class LobbyRoutes
     {
         // The client's ErrorType counts up from BATTLE_WAITING = 0.
-        const int UnknownError = 3, InvalidPromotion = 9, RackOfGem = 11, PaymentInvalidReceipt = 17, PaymentInvalidToken = 18;
+        public const int UnknownError = 3;
+        const int InvalidPromotion = 9, RackOfGem = 11, PaymentInvalidReceipt = 17, PaymentInvalidToken = 18;
 
         // PurchaseMethod names paid with the user's currency, and their User keys (IAP is paid in the store).
         static readonly string[] Currencies = { "GEM", "GOLD", "BEARPOINT" }, CurrencyKeys = { "gem", "gold", "bearPoint" };
@@ -64,12 +65,14 @@ namespace GameServer
                 return ServerState.Ok(new JObject { ["iapToken"] = token });
             });
             app.MapPost("/products/{pid}/inapp/android", async (HttpContext ctx, string pid) =>
+                StorePurchase(state, data, pid, (string)(await ServerState.Body(ctx))["developerPayload"]));
+            // The store's receipt data (the billing stand-in's JSON receipt) carries the payload token the purchase began with.
+            app.MapPost("/products/{pid}/inapp/ios", async (HttpContext ctx, string pid) =>
             {
-                var token = (string)(await ServerState.Body(ctx))["developerPayload"];
-                lock (state.Lock)
-                    return data.PayloadTokens.Remove(token ?? "") ? Purchase(state, data, pid, null, "store") : ServerState.Fail(PaymentInvalidToken, "invalid payload token");
+                var receipt = (string)(await ServerState.Body(ctx))["receiptData"];
+                var parsed = receipt != null && receipt.TrimStart().StartsWith("{") ? JObject.Parse(receipt) : new JObject();
+                return StorePurchase(state, data, pid, (string)parsed["developerPayload"]);
             });
-            app.MapPost("/products/{pid}/inapp/ios", (string pid) => Purchase(state, data, pid, null, "store"));
 
             app.MapGet("/users/{userNum:long}/currency", () => ServerState.Reply(state, () => new JObject { ["gem"] = state.User["gem"], ["gold"] = state.User["gold"], ["bearPoint"] = state.User["bearPoint"] }));
             app.MapGet("/users/{userNum:long}/ranking", () => ServerState.Reply(state, () =>
@@ -96,6 +99,13 @@ namespace GameServer
             }));
         }
 
+        // A store purchase is granted only once, and only for a payload token this server issued.
+        static IResult StorePurchase(ServerState state, Data data, string pid, string token)
+        {
+            lock (state.Lock)
+                return token != null && data.PayloadTokens.Remove(token) ? Purchase(state, data, pid, null, "store") : ServerState.Fail(PaymentInvalidToken, "invalid payload token");
+        }
+
         // Store purchases (paidBy "store") are paid already; others take the price, or the promotion's sale price, off the user's currency.
         static IResult Purchase(ServerState state, Data data, string pid, string promotionId, string paidBy)
         {
@@ -117,20 +127,28 @@ namespace GameServer
                 var method = (string)product["pmt"];
                 if (paidBy == null && method == "IAP")
                     return ServerState.Fail(PaymentInvalidReceipt, "store product " + pid + " is paid in the store");
-                var currency = Array.IndexOf(Currencies, method);
-                if (paidBy == null && currency >= 0)
-                {
-                    var key = CurrencyKeys[currency];
-                    if ((int)state.User[key] < price)
-                        return ServerState.Fail(RackOfGem + currency, "not enough " + key);
-                    state.User[key] = (int)state.User[key] - price;
-                }
+                var refused = paidBy == null ? Pay(state, method, price) : null;
+                if (refused != null)
+                    return refused;
 
                 var result = Give(state, data, product);
                 result["spa"] = price;
                 data.PurchaseHistories.Add(new JObject { ["usn"] = state.User["userNum"], ["pid"] = pid, ["ldt"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 1000 });
                 return ServerState.Ok(new JObject { ["user"] = state.User.DeepClone(), ["purchaseResult"] = result });
             }
+        }
+
+        // Takes the price off the user's currency of that PurchaseMethod; answers the shortage error when short, else null.
+        public static IResult Pay(ServerState state, string method, int price)
+        {
+            var currency = Array.IndexOf(Currencies, method);
+            if (currency < 0)
+                return null;
+            var key = CurrencyKeys[currency];
+            if ((int)state.User[key] < price)
+                return ServerState.Fail(RackOfGem + currency, "not enough " + key);
+            state.User[key] = (int)state.User[key] - price;
+            return null;
         }
 
         // Gives what a catalogue row holds (currency or booster amount, a potential skill for amt days, a character, a pack's
@@ -160,7 +178,7 @@ namespace GameServer
         }
 
         // The row of the shipped catalogue (GameData/product.json, keys as ProductConfigData: pid, opr, amt, pmt) whose id is pid.
-        static JObject FindProduct(ServerState state, string pid)
+        public static JObject FindProduct(ServerState state, string pid)
         {
             return JObject.Parse(File.ReadAllText(Path.Combine(state.BundlesDir, "GameData", "product.json"))).Properties()
                 .SelectMany(list => list.Value.OfType<JObject>()).FirstOrDefault(row => (string)row["pid"] == pid);

@@ -42,7 +42,7 @@ namespace GameServer
         public JArray Skins = JArray.FromObject(new[]
         {
             new { characterClass = 1, characterSkinType = 0, productId = "" },
-            new { characterClass = 1, characterSkinType = 1, productId = "SKIN001" },
+            new { characterClass = 1, characterSkinType = 1, productId = "SKGM001" },
         });
         public JArray OwnSkins = JArray.FromObject(new[] { new { characterClass = 1, characterSkinType = 0, productId = "" } });
         public JObject CharacterProducts = JObject.FromObject(new Dictionary<string, object>

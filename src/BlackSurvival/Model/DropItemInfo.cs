@@ -12,7 +12,7 @@ namespace BlackSurvival.Model
 
         public DropItemInfo(List<FieldItem> monsterDropItems, int monsterRandomDropCount)
         {
-            this.monsterDropItems = monsterDropItems ?? new List<FieldItem>();
+            this.monsterDropItems = monsterDropItems != null ? monsterDropItems : new List<FieldItem>();
             this.monsterRandomDropCount = monsterRandomDropCount;
         }
     }

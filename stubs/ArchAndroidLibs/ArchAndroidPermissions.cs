@@ -1,3 +1,4 @@
+// Stand-in for the Android plug-in's permission status values.
 public static class ArchAndroidPermissions
 {
     /// <summary>

@@ -1,10 +1,8 @@
+// Stand-in for the Android plug-in's permission bridge (the device side): a request is answered at once with
+// playerAnswer (what the player taps on the permission dialog), and granted permissions stay granted.
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Stand-in of the device side of Android permissions: a request is answered at once with
-/// playerAnswer (what the player taps on the permission dialog), and granted permissions stay granted.
-/// </summary>
 public class ArchAndroidLibsBridge
 {
     public static readonly ArchAndroidLibsBridge Instance = new ArchAndroidLibsBridge();
