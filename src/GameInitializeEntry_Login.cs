@@ -1,6 +1,9 @@
+using Valvador.Http;
+
 /// <summary>
 /// Logs in with the account number kept on the device (empty for a new player) and keeps the user;
-/// ApiRequestHandler re-keys the session header from the LoginResult.
+/// ApiRequestHandler re-keys the session header from the LoginResult. Only a transport failure is
+/// retried; a refusal the server answered is left to ApiErrorHandler's popup.
 /// </summary>
 public class GameInitializeEntry_Login : GameInitializeEntryBase
 {
@@ -22,6 +25,11 @@ public class GameInitializeEntry_Login : GameInitializeEntryBase
         {
             if (err != null)
             {
+                if (req.ResultState.IsOK() == true)
+                {
+                    return;
+                }
+
                 progress.SetSubTitle(LocalizationDB.Dynamic("재시도중, 네트워크 연결을 확인해주세요."));
                 DelayCall(Login);
                 return;

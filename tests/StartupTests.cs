@@ -181,6 +181,38 @@ public class StartupTests
     }
 
     [Fact]
+    public void RefusedLoginWaitsForItsPopupAndOkLogsInOnce()
+    {
+        using (var host = new TestHost())
+        {
+            var logs = Logs();
+            Start(host.Server.State);
+            GlobalData.SaveEncryptedUserNum("unknown");
+            Func<string, int> count = x => logs.Count(y => y.Contains("\"" + x));
+            TestHost.Run(() =>
+            {
+                if (TestHost.PopupShown && count("no such user") == 0)
+                {
+                    TestHost.TapPopup();
+                }
+                return TestHost.PopupShown && count("no such user") == 1;
+            });
+            var until = Time.time + 2f;
+            TestHost.Run(() =>
+            {
+                Thread.Sleep(5);
+                return Time.time >= until;
+            });
+
+            Assert.True(TestHost.PopupShown);
+            Assert.Equal(0, count("sessionKey") + count("smallSizeImage"));
+            RunToLobby();
+            Assert.Equal(1, count("no such user"));
+            Assert.Equal(1, count("sessionKey"));
+        }
+    }
+
+    [Fact]
     public void TermsNotAgreedShowThePanelAndBothTogglesSendModifyThenPromotionsAndTasks()
     {
         using (var host = new TestHost())
