@@ -28,10 +28,8 @@ public class GameInitializeEntry_LobbyApi : GameInitializeEntryBase
         accessTermsDesc = accessTermsPanel.transform.FindChild("Scroll_AccessTerms_Desc/Table_AccessTerms_Desc/Label_AccessTerms_Desc").GetComponent<UILabel>();
         accessTermsPrivacyPolicyDesc = accessTermsPanel.transform.FindChild("Scroll_AccessTerms_PrivacyPolicy_Desc/Table_AccessTerms_PrivacyPolicy_Desc/Label_AccessTerms_PrivacyPolicy_Desc").GetComponent<UILabel>();
 
-        // The handlers are added on every Start, so running this step again adds a second handler
-        // to each toggle.
-        EventDelegate.Add(toggleAccessTerm.onChange, OnToggle);
-        EventDelegate.Add(togglePrivacyPolicy.onChange, OnToggle);
+        EventDelegate.Set(toggleAccessTerm.onChange, new EventDelegate(OnToggle));
+        EventDelegate.Set(togglePrivacyPolicy.onChange, new EventDelegate(OnToggle));
 
         if (LobbyResult.user.termsAgree == true)
         {

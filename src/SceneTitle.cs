@@ -26,6 +26,21 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
 
         helper = gameObject.AddComponent<GameInitializeHelper>();
         progress = new InitializeProgressUIDelegate(SetSubText, SetProgressBar);
+    }
+
+    private void Start()
+    {
+        InitApp();
+    }
+
+    /// <summary>
+    /// Stops whatever the chain was doing (pending retries included), hides the terms panel and runs
+    /// new entries from the first, so a request of an earlier run moves only that run's entries.
+    /// </summary>
+    public void InitApp()
+    {
+        helper.StopAllCoroutines();
+        UIPanel.Find("Panel_AccessTerms").gameObject.SetActive(false);
         entries = new List<GameInitializeEntryBase>()
         {
             new GameInitializeEntry_IntializePlugin(),
@@ -38,24 +53,6 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
         for (int i = 1; i < entries.Count; i++)
         {
             entries[i - 1].SetNext(entries[i]);
-        }
-    }
-
-    private void Start()
-    {
-        InitApp();
-    }
-
-    /// <summary>
-    /// Stops whatever the chain was doing (pending retries included), resets every entry and runs
-    /// the chain again from the first entry.
-    /// </summary>
-    public void InitApp()
-    {
-        helper.StopAllCoroutines();
-        foreach (var entry in entries)
-        {
-            entry.Reset();
         }
 
         helper.Run(entries[0], progress, OnEntryStart, OnFinish);
