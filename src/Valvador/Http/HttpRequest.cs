@@ -12,7 +12,8 @@ namespace Valvador.Http
 {
     /// <summary>
     /// One HTTP exchange run on a background task. It starts on the first MoveNext (a coroutine
-    /// yielding it) or on DownloadTo, and the coroutine waits until State is final.
+    /// yielding it) or on DownloadTo, and the coroutine waits until State is final, which it turns
+    /// on the frame loop.
     /// </summary>
     public class HttpRequest : IEnumerator, IDisposable
     {
@@ -146,7 +147,7 @@ namespace Valvador.Http
                 ResultState = HttpResultStates.Exception;
             }
 
-            state = HttpRequestStates.Completed;
+            UnityEngine.EngineHost.Post(() => state = HttpRequestStates.Completed);
         }
 
         public object Current
