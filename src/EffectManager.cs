@@ -72,7 +72,7 @@ public class EffectManager : Ingame_Panel<EffectManager>
 
     public void OnStartKillEffect(int totalKill, bool isMonster)
     {
-        killLabel.text = isMonster ? LocalizationDB.Dynamic("사냥 성공") : string.Format(LocalizationDB.Dynamic("{0} 킬"), totalKill);
+        killLabel.text = isMonster ? LocalizationDB.Dynamic("사냥 성공") : string.Format(LocalizationDB.Dynamic("{0}킬"), totalKill);
         Flash(killLabel.transform.parent.gameObject, 1.5f);
     }
 

@@ -33,6 +33,7 @@ public class GameWinEffect : Ingame_Panel<GameWinEffect>
         objWinText = transform.FindChild("Spr_Win_Text").gameObject;
         lbMono_1 = transform.FindChild("Label_Mono_1").GetComponent<UILabel>();
         lbMono_2 = transform.FindChild("Label_Mono_2").GetComponent<UILabel>();
+        gameObject.SetActive(false);
     }
     #endregion
 

@@ -8,6 +8,11 @@ public class Ingame_Result : Ingame_Panel<Ingame_Result>
 {
     private bool isLeaving;
 
+    protected override void _Awake()
+    {
+        gameObject.SetActive(false);
+    }
+
     public void OnResultBasic()
     {
         var player = Ingame.inst.player;
@@ -16,7 +21,7 @@ public class Ingame_Result : Ingame_Panel<Ingame_Result>
         GameUtil.Bind<UITexture>(transform, "Texture_Character").mainTexture = GameDB.character.GetSkinTexture(player.fieldCharacter.activeCharacterSkinType);
         GameUtil.Bind<UILabel>(transform, "Label_Name").text = player.fieldCharacter.userNickname;
         GameUtil.Bind<UILabel>(transform, "Label_Level").text = "Lv." + player.fieldCharacter.characterAbility.level;
-        GameUtil.Bind<UILabel>(transform, "Label_Kill").text = string.Format(LocalizationDB.Dynamic("{0} 킬"), player.GetTotalKill());
+        GameUtil.Bind<UILabel>(transform, "Label_Kill").text = string.Format(LocalizationDB.Dynamic("{0}킬"), player.GetTotalKill());
         isLeaving = false;
     }
 

@@ -352,6 +352,14 @@ public class Ingame_Socket : MonoBehaviour
             case "fieldStatusDeactivated":
                 events.OnFieldStatusDeactivated?.Invoke(data.ToObject<FieldStatusNoti>());
                 break;
+            case "contreAttaque":
+                ApplyState(data);
+                ContreAttaque counter = data.ToObject<ContreAttaque>();
+                BattleManager.Instance.Counter(counter.myFightResult, counter.enemyFightResult, counter.items, GetEnemy(counter, data), ingame.player.GetEquipFamiliarity());
+                break;
+            case "win":
+                Ingame_Panel<GameWinEffect>.inst.GameWin();
+                break;
             case "exit":
                 ingame.state.Exit(data["deadReasonResult"].ToObject<DeadReasonResult>());
                 break;
@@ -415,7 +423,7 @@ public class Ingame_Socket : MonoBehaviour
         }
         foreach (FieldItem item in result.items)
         {
-            Ingame_Panel<Ingame_Basic>.inst.MakeActionLog(AllLogType.LOG, string.Format(LocalizationDB.Dynamic("{0}을(를) 발견했습니다."), item.GetFieldCompleteName()));
+            Ingame_Panel<Ingame_Basic>.inst.MakeActionLog(AllLogType.LOG, string.Format(LocalizationDB.Dynamic("{0}(을)를 발견했습니다."), item.GetFieldCompleteName()));
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BlackSurvival.Logic.Simulation;
 using BlackSurvival.Model;
 
 /// <summary>
@@ -12,6 +13,7 @@ public class PlayerContext
     public Inventory inventory = new Inventory();
     public Equipments equipments = new Equipments();
     public readonly List<CharacterSkillContext> characterSkillContextList = new List<CharacterSkillContext>();
+    private readonly List<ItemSkillContext> itemSkillContextList = new List<ItemSkillContext>();
     public readonly List<WoundType> woundedTypes = new List<WoundType>();
     public int totalKill;
 
@@ -185,11 +187,39 @@ public class PlayerContext
 
     public void UpdateSkillStatus(SkillStatus skillStatus)
     {
+        if (skillStatus.itemSpecialty != ItemSpecialty.NONE)
+        {
+            UpdateItemSkillStatus(skillStatus);
+            return;
+        }
         FindSkillContext(skillStatus.specialty, context =>
         {
             context.cooltime = skillStatus.remainCooltime;
             context.status = context.cooltime > 0f ? CharacterSkillContext.Status.Cooldown : CharacterSkillContext.Status.Ready;
             events.OnUpdateSkillStatus?.Invoke(context.characterSpecialtyData, context.status);
         });
+    }
+
+    private void UpdateItemSkillStatus(SkillStatus skillStatus)
+    {
+        ItemSkillContext context = itemSkillContextList.Find(x => x.data.itemSpecialty == skillStatus.itemSpecialty);
+        if (!skillStatus.isActivated)
+        {
+            if (context != null)
+            {
+                itemSkillContextList.Remove(context);
+                context.Deactivate();
+            }
+        }
+        else if (context != null)
+        {
+            context.Update(skillStatus);
+        }
+        else
+        {
+            context = new ItemSkillContext(new ItemSkillData(skillStatus.itemSpecialty));
+            itemSkillContextList.Add(context);
+            context.Activate(skillStatus);
+        }
     }
 }

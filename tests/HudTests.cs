@@ -334,6 +334,33 @@ public class HudTests
     }
 
     [Fact]
+    public void EquippingAnItemWithASkillStartsRestartsAndEndsIt()
+    {
+        using (var host = new TestHost())
+        {
+            Join(host, m => m.Inventory["FieldItems"] = Items(8401, 8401, 8321));
+            LocalizationDB.language = SupportLanguage.English;
+            var events = Ingame.inst.eventManager;
+            var seen = new List<string>();
+            ItemSkillContext skill = null;
+            events.OnItemSkillActivated += c => seen.Add((skill = c).GetSkillName());
+            events.OnItemSkillUpdated += c => seen.Add(c == skill ? "update" : "?");
+            events.OnItemSkillDeactivated += c => seen.Add(c == skill ? "off" : "?");
+            Ingame_Socket.Instance.UseItem("i0");
+            TestHost.Run(() => skill != null);
+            Assert.InRange(skill.duration, 4f, 5f);
+            TestHost.Run(() => skill.duration + skill.cooltime == 0f);
+            Ingame_Socket.Instance.UseItem("i1");
+            Ingame_Socket.Instance.UseItem("i2");
+            TestHost.Run(() => seen.Count == 3);
+            float left = skill.cooltime;
+            TestHost.RunFrames(5);
+            Assert.True(left > 0f && left == skill.cooltime);
+            Assert.Equal(new[] { "Iron Fist", "update", "off" }, seen);
+        }
+    }
+
+    [Fact]
     public void MoveOpensTheMapButNotDuringItsCooldownAndRestTogglesResting()
     {
         using (var host = new TestHost())

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BlackSurvival.Logic.Simulation;
 using BlackSurvival.Model;
 using GameServer;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -310,7 +308,7 @@ public class IngamePanelTests
     }
 
     [Fact]
-    public void SurpriseAttackCounterAndForcedEndOfBattle()
+    public void SurpriseAttackAndForcedEndOfBattle()
     {
         using var host = Join(out _);
         BattleManager battle = BattleManager.Instance;
@@ -330,12 +328,6 @@ public class IngamePanelTests
         TestHost.Run(() => Active(Slot + 2));
         Assert.Equal(new[] { "무기가 파괴되었습니다.", "무기가 곧 파괴됩니다.", "부상을 당했습니다." }.Select(LocalizationDB.Dynamic),
             Enumerable.Range(0, 3).Select(i => Text(Slot + i + "/Label")));
-
-        battle.Counter(Hit(true, 0), Hit(false, 7), null, Rival(), WeaponType.PUNCH);
-        Assert.Equal(BattleMode.CounterAttack, battle.GetBattleMode());
-        Until(Seq.None);
-        Assert.Equal("7", Text("DamageEffect/Label_Attack"));
-        Assert.Equal(log, Log());
 
         int updates = 0;
         Ingame.inst.eventManager.OnEquipmentsUpdated += e => updates++;
@@ -372,30 +364,52 @@ public class IngamePanelTests
     }
 
     [Fact]
-    public void GameWinWaitsForBattleAndOpensResultOnce()
+    public void RivalCountersThenKillingTheLastRivalWinsWithTheKills()
     {
-        using var host = Join(out _);
-        var win = Ingame_Panel<GameWinEffect>.inst;
+        using var host = Join(out IngameRoutes.Match match);
+        BattleManager battle = BattleManager.Instance;
         var result = Ingame_Panel<Ingame_Result>.inst;
-        BattleManager.Instance.Encounter(null, null, null, Rival(), WeaponType.PUNCH);
-        win.GameWin();
-        Assert.Equal(GameMode.PLAYEND, GlobalData.ModeStatus);
-        Assert.False(Active("Ingame_Basic"));
-        TestHost.RunFrames(3);
-        Assert.Equal(IngameStatus.Battle, Game);
+        match.SearchItems.Clear();
+        match.SearchMonsterClass = 0;
+        Assert.False(result.gameObject.activeSelf || Active("GameWinEffect"));
+        Socket.Search();
+        Until(Seq.Encounter);
+        Socket.StartAttack(0, "Rival", WeaponType.PUNCH);
+        TestHost.Run(() => battle.GetBattleMode() == BattleMode.CounterAttack);
+        Until(Seq.None);
+        Assert.Equal(2, Log().Length);
+
+        match.Me["CharacterOffence"] = 500f;
+        Socket.Search();
+        TestHost.Run(() => battle.GetBattleMode() == BattleMode.SurpriseAttack);
+        Until(Seq.None);
+        Socket.Search();
+        Until(Seq.Encounter);
+        Socket.StartAttack(0, "Rival", WeaponType.PUNCH);
         TestHost.Run(() => SpriteName("GameWinEffect/Spr_Win_Text") == "Ingame_Win_Font_Victory_01");
         float shown = Time.time;
-        Assert.Equal(IngameStatus.Idle, Game);
-        Assert.True(Active("GameWinEffect/Spr_Win_Text") && Active("GameWinEffect/Obj_Speaker") && !Active("GameWinEffect/Filter_Yellow"));
+        Assert.True(GlobalData.ModeStatus == GameMode.PLAYEND && !Active("Ingame_Basic") && Active("GameWinEffect/Obj_Speaker"));
         TestHost.Run(() => Active("GameWinEffect/Btn_Result"));
         Assert.True(Time.time - shown <= 4f);
-
         EngineHost.PressKey(KeyCode.Escape);
         TestHost.RunFrames(1);
-        Assert.True(result.gameObject.activeSelf && !win.gameObject.activeSelf);
+        Assert.True(result.gameObject.activeSelf && !Active("GameWinEffect"));
+        Assert.Equal(string.Format(LocalizationDB.Dynamic("{0}킬"), 1), Text("Ingame_Result/Label_Kill"));
         result.close();
         Click("GameWinEffect/Btn_Result");
         Assert.False(result.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void GameWinWaitsForTheRunningBattle()
+    {
+        using var host = Join(out _);
+        BattleManager.Instance.Encounter(null, null, null, Rival(), WeaponType.PUNCH);
+        Ingame_Panel<GameWinEffect>.inst.GameWin();
+        TestHost.RunFrames(3);
+        Assert.Equal(IngameStatus.Battle, Game);
+        TestHost.Run(() => SpriteName("GameWinEffect/Spr_Win_Text") == "Ingame_Win_Font_Victory_01");
+        Assert.Equal(IngameStatus.Idle, Game);
     }
 
     [Fact]
@@ -419,28 +433,5 @@ public class IngamePanelTests
             Assert.False(Active("Ingame_StartEquip"));
             Assert.Empty(Log());
         }
-    }
-
-    [Fact]
-    public void ItemSkillRaisesEventsAndTicksToZero()
-    {
-        using var host = Join(out _);
-        var seen = new List<string>();
-        IngameEventManager events = Ingame.inst.eventManager;
-        var skill = new ItemSkillContext(new ItemSkillData(ItemSpecialty.NONE));
-        Func<string, Action<ItemSkillContext>> record = name => c => seen.Add(c == skill ? name : "?");
-        events.OnItemSkillActivated += record("on");
-        events.OnItemSkillUpdated += record("update");
-        events.OnItemSkillDeactivated += record("off");
-        Func<int, int, SkillStatus> status = (d, c) => JsonConvert.DeserializeObject<SkillStatus>("{\"rdu\":" + d + ",\"rco\":" + c + "}");
-        skill.Activate(status(1, 2));
-        Assert.InRange(skill.duration, 0.9f, 1f);
-        TestHost.Run(() => skill.cooltime == 0f);
-        Assert.Equal(0f, skill.duration);
-        skill.Update(status(3, 4));
-        skill.Deactivate();
-        TestHost.RunFrames(10);
-        Assert.InRange(skill.cooltime, 3.9f, 4f);
-        Assert.Equal(new[] { "on", "update", "off" }, seen);
     }
 }

@@ -45,6 +45,7 @@ namespace GameServer
             public const float MONSTER_MAX_HEALTH = 100f;
             public const int ENEMY_DAMAGE = 10;
             public const float SKILL_COOLTIME = 10f;
+            public const float ITEM_SKILL_DURATION = 5f;
             public const float MOVE_COOLTIME = 3f;
             public const float REST_PER_SECOND = 5f;
             public const float FOOD_VALUE = 20f;
@@ -56,7 +57,7 @@ namespace GameServer
             public JArray Skills;
             public JObject Opponent;
             // What the next searches find, in order (item codes); when none are left a search meets the monster of
-            // SearchMonsterClass, or the opponent when it is 0.
+            // SearchMonsterClass, or the opponent when it is 0: every second meeting with the opponent is their ambush.
             public List<int> SearchItems;
             public int SearchMonsterClass;
             public bool Started;
@@ -69,10 +70,11 @@ namespace GameServer
 
             private readonly ServerState state;
             private readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
-            private Dictionary<int, string> itemTypes;
+            private Dictionary<int, JToken> itemRows;
             private WebSocket socket;
             private DateTime? restStart;
             private int itemCount;
+            private int rivalMeetings;
 
             public Match(ServerState state)
             {
@@ -107,6 +109,7 @@ namespace GameServer
                 MonsterClass = 0;
                 Target = null;
                 restStart = null;
+                rivalMeetings = 0;
             }
 
             // Sends a notice the player did not ask for (noti: the client holds it back during a battle).
@@ -260,11 +263,16 @@ namespace GameServer
                     MeetMonster(SearchMonsterClass);
                     AddMonster(reply);
                 }
+                else if (++rivalMeetings % 2 == 0)
+                {
+                    reply = RivalStrike();
+                }
                 else
                 {
                     reply["enemy"] = Opponent;
                 }
                 await Send("search", reply);
+                await ExitIfDead();
             }
 
             private async Task UseItem(string fieldItemCode, JToken ability)
@@ -274,8 +282,9 @@ namespace GameServer
                 if (item != null)
                 {
                     int code = (int)item["item"];
-                    string itemType = ItemTypes()[code];
+                    string itemType = (string)ItemRows()[code]["itemType"];
                     string slot = Slot(itemType);
+                    JObject skillStatus = null;
                     if (slot != null)
                     {
                         item.Remove();
@@ -284,6 +293,13 @@ namespace GameServer
                         if (old != null)
                         {
                             items.Add(old);
+                        }
+                        // An item's skill starts again with each equip and ends when an item without it takes the slot.
+                        JToken skill = ItemRows()[code]["itemSpecialty"];
+                        JToken oldSkill = old != null ? ItemRows()[(int)old["item"]]["itemSpecialty"] : null;
+                        if (skill != null || oldSkill != null)
+                        {
+                            skillStatus = new JObject { ["isp"] = skill ?? oldSkill, ["isa"] = skill != null, ["rdu"] = ITEM_SKILL_DURATION, ["rco"] = SKILL_COOLTIME };
                         }
                     }
                     else
@@ -302,11 +318,17 @@ namespace GameServer
                             item.Remove();
                         }
                     }
-                    await Send("useItem", new JObject { ["me"] = Me, ["inventory"] = Inventory, ["equipments"] = Equipments, ["usedItem"] = code });
+                    var reply = new JObject { ["me"] = Me, ["inventory"] = Inventory, ["equipments"] = Equipments, ["usedItem"] = code };
+                    if (skillStatus != null)
+                    {
+                        reply["skillStatus"] = skillStatus;
+                    }
+                    await Send("useItem", reply);
                 }
             }
 
-            // The player strikes first for their offence; a surviving opponent strikes back for ENEMY_DAMAGE.
+            // The player strikes first for their offence; a surviving opponent strikes back for ENEMY_DAMAGE, and a surviving
+            // rival counter-attacks once the fight is over. The rival's fall leaves the player the last survivor.
             private async Task Fight(string cmd, JObject data, JToken ability)
             {
                 int damage = (int)(float)Me["CharacterOffence"];
@@ -357,7 +379,29 @@ namespace GameServer
                     reply["skillStatus"] = SkillStatus(data["specialty"]);
                 }
                 await Send("fight", reply);
-                if ((float)ability["health"] <= 0)
+                if (monsterClass == 0 && (float)ability["health"] > 0)
+                {
+                    await Push(enemyHealth > 0 ? "contreAttaque" : "win", enemyHealth > 0 ? RivalStrike() : new JObject());
+                }
+                await ExitIfDead();
+            }
+
+            // The rival strikes first for ENEMY_DAMAGE and is not struck back.
+            private JObject RivalStrike()
+            {
+                JToken ability = Me["characterAbility"];
+                ability["health"] = Math.Max(0f, (float)ability["health"] - ENEMY_DAMAGE);
+                return new JObject
+                {
+                    ["items"] = new JArray(), ["me"] = Me, ["enemy"] = Opponent,
+                    ["myFightResult"] = FightResult((float)ability["health"] <= 0 ? "DEAD" : "DAMAGED", ENEMY_DAMAGE, false),
+                    ["enemyFightResult"] = FightResult("NOT_ATTACKED", 0, true),
+                };
+            }
+
+            private async Task ExitIfDead()
+            {
+                if ((float)Me["characterAbility"]["health"] <= 0)
                 {
                     await Push("exit", new JObject { ["deadReasonResult"] = new JObject() });
                 }
@@ -401,7 +445,7 @@ namespace GameServer
             private bool AddToInventory(JObject item)
             {
                 var items = (JArray)Inventory["FieldItems"];
-                string itemType = ItemTypes()[(int)item["item"]];
+                string itemType = (string)ItemRows()[(int)item["item"]]["itemType"];
                 JToken stack = items.FirstOrDefault(x => (int)x["item"] == (int)item["item"]);
                 if (stack != null && (itemType == "HEALTH_FOOD" || itemType == "STAMINA_FOOD" || itemType == "TRAP"))
                 {
@@ -416,14 +460,13 @@ namespace GameServer
                 return true;
             }
 
-            private Dictionary<int, string> ItemTypes()
+            private Dictionary<int, JToken> ItemRows()
             {
-                if (itemTypes == null)
+                if (itemRows == null)
                 {
-                    itemTypes = JArray.Parse(File.ReadAllText(Path.Combine(state.BundlesDir, "GameData", "item.json")))
-                        .ToDictionary(x => (int)x["code"], x => (string)x["itemType"]);
+                    itemRows = JArray.Parse(File.ReadAllText(Path.Combine(state.BundlesDir, "GameData", "item.json"))).ToDictionary(x => (int)x["code"]);
                 }
-                return itemTypes;
+                return itemRows;
             }
 
             private static void Gain(JToken ability, string key, string maxKey, float amount)

@@ -2,6 +2,7 @@ namespace BlackSurvival.Model
 {
     public enum ItemSpecialty
     {
-        NONE
+        NONE,
+        IRON_FIST
     }
 }
