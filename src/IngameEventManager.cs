@@ -32,31 +32,49 @@ public class IngameEventManager
 
     public void StartBattle(BattleMode battleMode, BattleUserInfo enemyInfo)
     {
-        OnStartBattle?.Invoke(battleMode, enemyInfo);
+        if (OnStartBattle != null)
+        {
+            OnStartBattle(battleMode, enemyInfo);
+        }
     }
 
     public void EndBattle(BattleMode battleMode, BattleUserInfo enemyInfo)
     {
-        OnEndBattle?.Invoke(battleMode, enemyInfo);
+        if (OnEndBattle != null)
+        {
+            OnEndBattle(battleMode, enemyInfo);
+        }
     }
 
     public void ItemSkillActivated(ItemSkillContext context)
     {
-        OnItemSkillActivated?.Invoke(context);
+        if (OnItemSkillActivated != null)
+        {
+            OnItemSkillActivated(context);
+        }
     }
 
     public void ItemSkillUpdated(ItemSkillContext context)
     {
-        OnItemSkillUpdated?.Invoke(context);
+        if (OnItemSkillUpdated != null)
+        {
+            OnItemSkillUpdated(context);
+        }
     }
 
     public void ItemSkillDeactivated(ItemSkillContext context)
     {
-        OnItemSkillDeactivated?.Invoke(context);
+        if (OnItemSkillDeactivated != null)
+        {
+            OnItemSkillDeactivated(context);
+        }
     }
 
     public void UpdateField()
     {
-        OnUpdateField?.Invoke();
+        if (OnUpdateField != null)
+        {
+            OnUpdateField();
+        }
     }
 }

@@ -322,7 +322,10 @@ public class Ingame_Socket : MonoBehaviour
                 break;
             case "useItem":
                 ApplyState(data);
-                events.OnUseItem?.Invoke(GameDB.item.Find(data.Value<int>("usedItem")));
+                if (events.OnUseItem != null)
+                {
+                    events.OnUseItem(GameDB.item.Find(data.Value<int>("usedItem")));
+                }
                 break;
             case "changeStance":
                 ApplyState(data);
@@ -341,16 +344,28 @@ public class Ingame_Socket : MonoBehaviour
                 ingame.player.AddWound(data["woundedType"].ToObject<WoundType>());
                 break;
             case "statusEffect":
-                events.OnStatusEffectActivated?.Invoke(data.ToObject<StatusEffectStatus>().statusEffect);
+                if (events.OnStatusEffectActivated != null)
+                {
+                    events.OnStatusEffectActivated(data.ToObject<StatusEffectStatus>().statusEffect);
+                }
                 break;
             case "deactivateStatusEffect":
-                events.OnStatusEffectDeactivated?.Invoke(data.ToObject<DeactivateStatusEffect>().effectType);
+                if (events.OnStatusEffectDeactivated != null)
+                {
+                    events.OnStatusEffectDeactivated(data.ToObject<DeactivateStatusEffect>().effectType);
+                }
                 break;
             case "fieldStatusActivated":
-                events.OnFieldStatusActivated?.Invoke(data.ToObject<FieldStatusNoti>());
+                if (events.OnFieldStatusActivated != null)
+                {
+                    events.OnFieldStatusActivated(data.ToObject<FieldStatusNoti>());
+                }
                 break;
             case "fieldStatusDeactivated":
-                events.OnFieldStatusDeactivated?.Invoke(data.ToObject<FieldStatusNoti>());
+                if (events.OnFieldStatusDeactivated != null)
+                {
+                    events.OnFieldStatusDeactivated(data.ToObject<FieldStatusNoti>());
+                }
                 break;
             case "contreAttaque":
                 ApplyState(data);

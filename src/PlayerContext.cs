@@ -119,7 +119,10 @@ public class PlayerContext
         float delta = health - ability.health;
         ability.health = health;
         ability.maxHealth = maxHealth;
-        events.OnUpdateCharacterHealth?.Invoke(delta, health, maxHealth);
+        if (events.OnUpdateCharacterHealth != null)
+        {
+            events.OnUpdateCharacterHealth(delta, health, maxHealth);
+        }
     }
 
     public void RemoveEquipment(ItemType itemType)
@@ -150,27 +153,57 @@ public class PlayerContext
         float stamina = fieldCharacter != null ? ability.stamina : 0f;
         fieldCharacter = character;
 
-        events.OnUpdateCharacterHealth?.Invoke(ability.health - health, ability.health, ability.maxHealth);
-        events.OnUpdateCharacterStamina?.Invoke(ability.stamina - stamina, ability.stamina, ability.maxStamina);
-        events.OnUpdateCharacterLevel?.Invoke(ability.level);
-        events.OnUpdateCharacterExp?.Invoke(ability.exp);
-        events.OnUpdateCharacterStance?.Invoke(character.characterStance);
-        events.OnUpdateBattleAbility?.Invoke(character.CharacterOffence, character.CharacterDefence);
+        if (events.OnUpdateCharacterHealth != null)
+        {
+            events.OnUpdateCharacterHealth(ability.health - health, ability.health, ability.maxHealth);
+        }
+        if (events.OnUpdateCharacterStamina != null)
+        {
+            events.OnUpdateCharacterStamina(ability.stamina - stamina, ability.stamina, ability.maxStamina);
+        }
+        if (events.OnUpdateCharacterLevel != null)
+        {
+            events.OnUpdateCharacterLevel(ability.level);
+        }
+        if (events.OnUpdateCharacterExp != null)
+        {
+            events.OnUpdateCharacterExp(ability.exp);
+        }
+        if (events.OnUpdateCharacterStance != null)
+        {
+            events.OnUpdateCharacterStance(character.characterStance);
+        }
+        if (events.OnUpdateBattleAbility != null)
+        {
+            events.OnUpdateBattleAbility(character.CharacterOffence, character.CharacterDefence);
+        }
         WeaponType weaponType = GetEquipFamiliarity();
-        events.OnUpdateEquipFamiliarity?.Invoke(weaponType, (int)GetFamiliarity(weaponType));
+        if (events.OnUpdateEquipFamiliarity != null)
+        {
+            events.OnUpdateEquipFamiliarity(weaponType, (int)GetFamiliarity(weaponType));
+        }
     }
 
     public void SetInventory(Inventory inventory)
     {
         this.inventory = inventory;
-        events.OnUpdateInventory?.Invoke(inventory);
+        if (events.OnUpdateInventory != null)
+        {
+            events.OnUpdateInventory(inventory);
+        }
     }
 
     public void SetEquipments(Equipments equipments)
     {
         this.equipments = equipments;
-        events.OnEquipmentsUpdated?.Invoke(equipments);
-        events.OnUpdateBattle?.Invoke();
+        if (events.OnEquipmentsUpdated != null)
+        {
+            events.OnEquipmentsUpdated(equipments);
+        }
+        if (events.OnUpdateBattle != null)
+        {
+            events.OnUpdateBattle();
+        }
     }
 
     /// <summary>
@@ -196,7 +229,10 @@ public class PlayerContext
         {
             context.cooltime = skillStatus.remainCooltime;
             context.status = context.cooltime > 0f ? CharacterSkillContext.Status.Cooldown : CharacterSkillContext.Status.Ready;
-            events.OnUpdateSkillStatus?.Invoke(context.characterSpecialtyData, context.status);
+            if (events.OnUpdateSkillStatus != null)
+            {
+                events.OnUpdateSkillStatus(context.characterSpecialtyData, context.status);
+            }
         });
     }
 

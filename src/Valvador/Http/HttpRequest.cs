@@ -65,7 +65,7 @@ namespace Valvador.Http
 
         public T ResponseJson<T>()
         {
-            T result = JsonConvert.DeserializeObject<T>(ResponseText ?? string.Empty);
+            T result = JsonConvert.DeserializeObject<T>(ResponseText != null ? ResponseText : string.Empty);
 
             if (result == null)
             {
