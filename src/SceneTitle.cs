@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -94,6 +95,16 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
     /// </summary>
     public void StartRunningGame()
     {
+        StartCoroutine(RequestRunningGame());
+    }
+
+    /// <summary>
+    /// Waits a frame: the entry whose request was answered with the resume sets up its retry after this is called, and
+    /// that retry must stop with the chain.
+    /// </summary>
+    private IEnumerator RequestRunningGame()
+    {
+        yield return null;
         helper.StopAllCoroutines();
 
         RequestDelegate.request<MatchMakingApi.MatchMakingResult>(BattleApi.BattleRunning(), (err, res) =>

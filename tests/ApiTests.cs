@@ -247,7 +247,7 @@ public class ApiTests
     }
 
     [Fact]
-    public void RejoinBattleFromTheLobby()
+    public void LobbyResumeAnswerRejoinsAndAnUnissuedTokenIsRefused()
     {
         using (var host = new TestHost())
         {
@@ -264,7 +264,10 @@ public class ApiTests
             TestHost.TapPopup();
 
             Assert.NotNull(Send<MatchMakingApi.MatchMakingResult>(BattleApi.Battle()).battleToken);
-            ApiErrorHandler.RejoinBattle();
+            var logs = Logs();
+            new GameObject("Forged").AddComponent<Ingame_Socket>().StartRejoinRoom(new BlackSurvival.Model.BattleToken { token = "made up" }, true, true, false);
+            TestHost.Run(() => logs.Contains("[Ingame_Socket] closed 1008 token not issued"));
+            RequestDelegate.request<object>(BattleApi.Battle(), null);
             TestHost.Run(() => TestHost.PopupShown);
             Assert.Contains(Dyn("진행중인 게임으로 재접속합니다."), TestHost.PopupText);
             TestHost.TapPopup();
@@ -315,8 +318,6 @@ public class ApiTests
             LobbyResult.selectedChar = new BlackSurvival.Model.Character { characterClass = 1 };
             var calls = new Func<bool>[]
             {
-                () => Send<MatchMakingApi.MatchMakingResult>(BattleApi.Battle()).battleToken != null,
-                () => Send<MatchMakingApi.MatchMakingResult>(BattleApi.BattleRunning()).battleToken != null,
                 () => Send<BattleApi.BattleRewardResult>(BattleApi.BattleReward()).battleResult != null,
                 () => Send<object>(BattleApi.DoubtHacking(true, 7)) != null && state.HackReports.Contains("rooted=True maxAbuseTick=7"),
                 () => Send<BattleApi.BattleEnterableResult>(BattleApi.IsEnterableBetaMode()).timeRange != null,
@@ -332,6 +333,8 @@ public class ApiTests
                 () => Send<CharacterApi.SkinResult>(CharacterApi.skinProduct("SKIN001")).skin != null && state.OwnSkins.Count == 2,
                 () => Send<CharacterApi.ActivateResult>(CharacterApi.activate(1, 1)) != null && (int)state.Characters[0]["activeCharacterSkinType"] == 1,
                 () => Send<CharacterApi.CharacterEditResult>(CharacterApi.CharacterEdit(3)) != null,
+                () => Send<MatchMakingApi.MatchMakingResult>(BattleApi.Battle()).battleToken != null,
+                () => Send<MatchMakingApi.MatchMakingResult>(BattleApi.BattleRunning()).battleToken != null,
             };
             for (int i = 0; i < calls.Length; i++)
             {

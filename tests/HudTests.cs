@@ -18,7 +18,7 @@ public class HudTests
         match = IngameRoutes.MatchOf(host.Server.State);
         setup?.Invoke(match);
         var socket = (GameObject)Object.Instantiate(Resources.Load("PoolPrefab/Ingame_Socket"));
-        socket.GetComponent<Ingame_Socket>().StartRejoinRoom(new BattleToken(), true, true, false);
+        socket.GetComponent<Ingame_Socket>().StartRejoinRoom(TestHost.Battle(), true, true, false);
         TestHost.Run(() => GlobalData.IsLoadedScene(SceneName.Ingame));
         return Hud();
     }
@@ -360,7 +360,7 @@ public class HudTests
     }
 
     [Fact]
-    public void OtherButtonsOpenTheirPanelsLogsAreWrittenAndGiveUpAsksThenExits()
+    public void OtherButtonsOpenTheirPanelsLogsAreWrittenAndGiveUpAsksThenEndsTheMatch()
     {
         using (var host = new TestHost())
         {
@@ -384,6 +384,9 @@ public class HudTests
             TestHost.TapPopup();
             TestHost.Run(() => Text(Ingame_Panel<Ingame_Result>.inst, "Label_Title") == LocalizationDB.Dynamic("패배"));
             Assert.Equal(GameMode.PLAYEND, GlobalData.ModeStatus);
+            EngineHost.Reset();
+            GameInitializeEntry_IntializePlugin.IsInitialized = false;
+            host.BootToLobby();
         }
     }
 

@@ -16,16 +16,15 @@ public class IngamePanelTests
     private const string Info = "Ingame_EnemyInfo/Spr_MainBG/", Status = Info + "Obj_EnemyInfo_Status/", Slot = "EventEffect/Anchor/EventStat_";
     private static Transform root;
 
-    // Joins a new match as from the lobby (or rejoins one), then makes the in-game scene.
-    private static TestHost Join(out IngameRoutes.Match match, bool rejoin = false, bool intro = false)
+    // Joins a new match as from the lobby, then makes the in-game scene.
+    private static TestHost Join(out IngameRoutes.Match match, bool intro = false)
     {
         var host = new TestHost();
         host.BootToLobby();
         GlobalData.IsScenarioMode = false;
         GlobalData.NotiMessage.Clear();
         match = IngameRoutes.MatchOf(host.Server.State);
-        match.Started = rejoin;
-        new GameObject("Ingame_Socket").AddComponent<Ingame_Socket>().StartRejoinRoom(new BattleToken(), rejoin, true, false);
+        new GameObject("Ingame_Socket").AddComponent<Ingame_Socket>().StartRejoinRoom(TestHost.Battle(), false, true, false);
         TestHost.Run(() => GlobalData.IsLoadedScene(SceneName.Ingame));
         Scene(intro);
         TestHost.RunFrames(20);
@@ -310,6 +309,26 @@ public class IngamePanelTests
     }
 
     [Fact]
+    public void KillingTheLastRivalOrDyingEndsTheMatch()
+    {
+        using var host = Join(out IngameRoutes.Match match);
+        match.SearchItems.Clear();
+        match.SearchMonsterClass = 0;
+        match.Me["CharacterOffence"] = 500f;
+        for (int i = 0; i < 2; i++)
+        {
+            Socket.Search();
+            Until(Seq.Encounter);
+            Socket.StartAttack(0, "Rival", WeaponType.PUNCH);
+            Until(Seq.None);
+            Assert.NotNull(TestHost.Battle());
+            match.Me["CharacterOffence"] = 0f;
+            match.Me["characterAbility"]["health"] = 10f;
+        }
+        TestHost.Run(() => Ingame.inst.state.phase == IngameState.Phase.Ended);
+    }
+
+    [Fact]
     public void SurpriseAttackCounterAndForcedEndOfBattle()
     {
         using var host = Join(out _);
@@ -399,7 +418,7 @@ public class IngamePanelTests
     }
 
     [Fact]
-    public void IntroPlaysFromLobbyAndIsSkippedOnRejoin()
+    public void IntroPlaysFromLobbyAndIsSkippedWhenARestartedAppResumes()
     {
         using (TestHost host = Join(out IngameRoutes.Match match, intro: true))
         {
@@ -411,9 +430,12 @@ public class IngamePanelTests
             Assert.False(Active("IntroEffect/Spr_Shade") || Active("IntroEffect/Spr_BgUp"));
             Assert.True(Active("Ingame_StartEquip"));
             Assert.Contains(LocalizationDB.Dynamic("통로가 개방되었습니다."), Log());
-        }
-        using (TestHost host = Join(out _, rejoin: true, intro: true))
-        {
+
+            EngineHost.Reset();
+            GameInitializeEntry_IntializePlugin.IsInitialized = false;
+            TestHost.CreateTitleScene();
+            TestHost.Run(() => GlobalData.IsLoadedScene(SceneName.Ingame));
+            Scene(true);
             TestHost.Run(() => IntroEffect.Instance == null);
             Assert.Equal(IngameState.Phase.Playing, Ingame.inst.state.phase);
             Assert.False(Active("Ingame_StartEquip"));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using BlackSurvival.Model;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -99,6 +100,17 @@ public sealed class TestHost : IDisposable
             return SceneManager.GetActiveScene().name == SceneName.Lobby.ToString();
         }, 60f);
         return title;
+    }
+
+    /// <summary>
+    /// Starts a match as the lobby does; the server's token for the join.
+    /// </summary>
+    public static BattleToken Battle()
+    {
+        MatchMakingApi.MatchMakingResult match = null;
+        RequestDelegate.request<MatchMakingApi.MatchMakingResult>(BattleApi.Battle(), (err, res) => match = res);
+        Run(() => match != null);
+        return match.battleToken;
     }
 
     public void Dispose()

@@ -13,17 +13,28 @@ namespace GameServer
     {
         // ErrorType.NO_USER_EXISTS in the client; 9068 is the client's "nickname exists" code.
         const int NoUserExists = 5, NickNameExists = 9068;
+        // ErrorType.BATTLE_WAITING and ErrorAction.BATTLE_RESUME in the client; while a match is running, every request
+        // but these is answered with them.
+        const int BattleWaiting = 0, BattleResume = 3;
+        static readonly string[] NoResume = { "/init", "/cdn", "/ingame", "/users/login", "/battle/running/request" };
 
         public static void Map(WebApplication app, ServerState state)
         {
             app.Use(async (ctx, next) =>
             {
                 string session = ctx.Request.Headers["X-Bs-Session"];
+                bool running;
                 lock (state.Lock)
                 {
                     if (!string.IsNullOrEmpty(session))
                         state.Session = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(session)));
                     state.UserAgent = ctx.Request.Headers.UserAgent;
+                    running = state.RunningBattle != null;
+                }
+                if (running && !NoResume.Any(p => ctx.Request.Path.Value.StartsWith(p)))
+                {
+                    await ServerState.Fail(BattleWaiting, "a match is running", BattleResume).ExecuteAsync(ctx);
+                    return;
                 }
                 await next();
             });

@@ -158,6 +158,11 @@ namespace GameServer
                 switch (cmd)
                 {
                     case "join":
+                        if (!Issued(data["token"]))
+                        {
+                            await socket.CloseOutputAsync(WebSocketCloseStatus.PolicyViolation, "token not issued", CancellationToken.None);
+                            break;
+                        }
                         if (!(bool)data["rejoin"])
                         {
                             Reset();
@@ -173,6 +178,7 @@ namespace GameServer
                         }
                         break;
                     case "exit":
+                        End();
                         await Send(cmd, new JObject { ["deadReasonResult"] = data["deadReasonResult"] });
                         break;
                     case "startRest":
@@ -357,9 +363,30 @@ namespace GameServer
                     reply["skillStatus"] = SkillStatus(data["specialty"]);
                 }
                 await Send("fight", reply);
+                if ((float)ability["health"] <= 0 || AliveUsers().Count == 1)
+                {
+                    End();
+                }
                 if ((float)ability["health"] <= 0)
                 {
                     await Push("exit", new JObject { ["deadReasonResult"] = new JObject() });
+                }
+            }
+
+            private bool Issued(JToken token)
+            {
+                lock (state.Lock)
+                {
+                    return JToken.DeepEquals(token, state.RunningBattle);
+                }
+            }
+
+            // The player's death, giving up or being the last one alive ends the running match.
+            private void End()
+            {
+                lock (state.Lock)
+                {
+                    state.RunningBattle = null;
                 }
             }
 

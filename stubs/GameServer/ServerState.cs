@@ -64,9 +64,9 @@ namespace GameServer
             return Reply(200, "", rst);
         }
 
-        public static IResult Fail(int cod, string msg)
+        public static IResult Fail(int cod, string msg, int eac = 0)
         {
-            return Reply(cod, msg, null);
+            return Reply(cod, msg, null, eac);
         }
 
         public static async Task<JObject> Body(HttpContext ctx)
@@ -82,9 +82,9 @@ namespace GameServer
                 return ServerState.Ok(rst()?.DeepClone());
         }
 
-        static IResult Reply(int cod, string msg, object rst)
+        static IResult Reply(int cod, string msg, object rst, int eac = 0)
         {
-            var envelope = new JObject { ["cod"] = cod, ["msg"] = msg, ["eac"] = 0 };
+            var envelope = new JObject { ["cod"] = cod, ["msg"] = msg, ["eac"] = eac };
             if (rst != null)
                 envelope["rst"] = rst as JToken ?? JToken.FromObject(rst);
             return Results.Text(envelope.ToString(Formatting.None), "application/json");

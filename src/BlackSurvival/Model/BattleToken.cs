@@ -2,5 +2,6 @@ namespace BlackSurvival.Model
 {
     public class BattleToken
     {
+        public string token;
     }
 }
