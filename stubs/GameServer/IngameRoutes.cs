@@ -161,6 +161,11 @@ namespace GameServer
                 switch (cmd)
                 {
                     case "join":
+                        if (!Issued(data["token"]))
+                        {
+                            await socket.CloseOutputAsync(WebSocketCloseStatus.PolicyViolation, "token not issued", CancellationToken.None);
+                            break;
+                        }
                         if (!(bool)data["rejoin"])
                         {
                             Reset();
@@ -176,6 +181,7 @@ namespace GameServer
                         }
                         break;
                     case "exit":
+                        End();
                         await Send(cmd, new JObject { ["deadReasonResult"] = data["deadReasonResult"] });
                         break;
                     case "startRest":
@@ -381,6 +387,10 @@ namespace GameServer
                 await Send("fight", reply);
                 if (monsterClass == 0 && (float)ability["health"] > 0)
                 {
+                    if (enemyHealth <= 0)
+                    {
+                        End();
+                    }
                     await Push(enemyHealth > 0 ? "contreAttaque" : "win", enemyHealth > 0 ? RivalStrike() : new JObject());
                 }
                 await ExitIfDead();
@@ -403,7 +413,25 @@ namespace GameServer
             {
                 if ((float)Me["characterAbility"]["health"] <= 0)
                 {
+                    End();
                     await Push("exit", new JObject { ["deadReasonResult"] = new JObject() });
+                }
+            }
+
+            private bool Issued(JToken token)
+            {
+                lock (state.Lock)
+                {
+                    return JToken.DeepEquals(token, state.RunningBattle);
+                }
+            }
+
+            // The player's death, giving up or being the last one alive ends the running match.
+            private void End()
+            {
+                lock (state.Lock)
+                {
+                    state.RunningBattle = null;
                 }
             }
 
