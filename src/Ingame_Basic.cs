@@ -1733,7 +1733,7 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 				// league this check excludes.
 				if (Ingame.inst.player.GetFamiliarity(itemData.weaponType) <= 50f && LobbyResult.user.IsCarnivorousLeague() == false)
 				{
-					MonoBehaviourInstance<IngameUIManager>.inst.ShowTooltip(Korean.ReplaceJosa(LocalizationDB.StringFormat(String.Format("[A0A0A0FF]{0} 타입[-] 무기는 현재 캐릭터에게 적합하지 않습니다.\n [C24C13FF]{1} 타입[-] 무기를 사용하는 것을 추천합니다.", WeaponTypeExtension.GetName(itemData.weaponType), WeaponTypeExtension.GetName(Ingame.inst.player.topFamiliarityType)))), new Vector2(-401.7f, -117.9f), 10f, PanelTooltip.ArrowDirection.BOTTOM_LEFT);
+					MonoBehaviourInstance<IngameUIManager>.inst.ShowTooltip(Korean.ReplaceJosa(LocalizationDB.StringFormat("[A0A0A0FF]{0} 타입[-] 무기는 현재 캐릭터에게 적합하지 않습니다.\n [C24C13FF]{1} 타입[-] 무기를 사용하는 것을 추천합니다.", WeaponTypeExtension.GetName(itemData.weaponType), WeaponTypeExtension.GetName(Ingame.inst.player.topFamiliarityType))), new Vector2(-401.7f, -117.9f), 10f, PanelTooltip.ArrowDirection.BOTTOM_LEFT);
 				}
 				else
 				{

@@ -27,6 +27,8 @@ public static class LobbyResult
     public static void SetUser(User newUser)
     {
         user = newUser;
+        isAssigningLeague = newUser.isAssigningLeague;
+        carnivorousTenPlay = newUser.carnivorousTenPlay;
         SetBoosterItemExpirationTime();
     }
 

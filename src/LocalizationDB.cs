@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Text shown to players: keys are the Korean source strings or path keys; the merged L10n table
 /// (a CSV: key, then one column per language named as SupportLanguage) gives the current
-/// language's text, else the key itself.
+/// language's text (the English text for a language the table has no column for), else the key itself.
 /// </summary>
 public static class LocalizationDB
 {
@@ -69,7 +69,7 @@ public static class LocalizationDB
     {
         Dictionary<string, string> column;
         string text;
-        if (key != null && texts.TryGetValue(language.ToString(), out column) && column.TryGetValue(key, out text))
+        if (key != null && (texts.TryGetValue(language.ToString(), out column) || texts.TryGetValue(SupportLanguage.English.ToString(), out column)) && column.TryGetValue(key, out text))
         {
             return text;
         }

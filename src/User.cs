@@ -23,6 +23,8 @@ public class User
     public int leagueRankBoosterRemainCount;
     public int leagueRankBoostTimerRemainSeconds;
     public int freeReviveRemainSeconds;
+    public bool isAssigningLeague;
+    public int carnivorousTenPlay;
 
     public bool IsCarnivorousLeague()
     {

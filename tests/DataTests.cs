@@ -104,7 +104,7 @@ public class DataTests
             Assert.Equal(2, db.FindCharacterPack("CHPK001").characterClass);
             Assert.Equal("ENGD001", db.FindCharacterEnhance(1, 2).productId);
             Assert.Equal(("SKGM001", 101), (db.FindCharacterSkin(101).productId, db.FindCharacterSkin("SKGM001").characterSkinType));
-            Assert.Equal(new[] { "GDGM001", "GDGM002", "GDGM003", "GDGM004" }, db.FindBasicProducts(ProductType.GOLD).Select(p => p.productId));
+            Assert.Equal(new[] { "GDGM001", "GDGM002", "GDGM003", "GDGM004", "GDBP001" }, db.FindBasicProducts(ProductType.GOLD).Select(p => p.productId));
             Assert.Equal(12000, db.FindBasicProduct("GMIP003").originalPrice);
             Assert.Equal("RVIP001", db.FindBasicProduct(ProductType.REVIVE).productId);
             Assert.Equal("SBGM001", db.FindSupplyBox(SupplyBoxType.OFFENSIVE).productId);
@@ -136,9 +136,10 @@ public class DataTests
         using (var host = new TestHost())
         {
             host.BootToLobby();
+            LocalizationDB.language = SupportLanguage.English;
             var monsters = GameDB.monster;
             Assert.Equal(MonsterClassType.HUNTING_DOG, Assert.Single(monsters.Find(3)).monster);
-            Assert.Equal(("곰", "발톱이 날카로운 곰.", "크아앙!"), (monsters.GetName(5), monsters.GetDesc(5), monsters.FindClass(5).GetWatchword()));
+            Assert.Equal(("Bear", "A bear with sharp claws.", "Roar!"), (monsters.GetName(5), monsters.GetDesc(5), monsters.FindClass(5).GetWatchword()));
             Assert.Equal(("Profile_5", "Full_5"), (monsters.GetProfileTexture(5).name, monsters.GetFullTexture(5).name));
             Assert.Empty(monsters.Find(8));
             Assert.Null(monsters.FindClass(8));
@@ -219,7 +220,7 @@ public class DataTests
                 Enum.GetValues<RouletteRewardType>().Append((RouletteRewardType)7).Select(t => t.GetSpriteName()));
 
             var effect = new SpecialtyEffects { specialty = Specialty.HUMAN_TORPEDO, nickname = "Rival", damage = 35, fieldType = 3 };
-            Assert.Equal("Rival's Human Torpedo hit you in 병원 for 35 damage.", effect.GetActionLog());
+            Assert.Equal("Rival's Human Torpedo hit you in Hospital for 35 damage.", effect.GetActionLog());
 
             Assert.Same(GameDB.specialty.Find(Specialty.THROW), JsonConvert.DeserializeObject<SkillEffectResult>("{\"csp\":3}").skillData);
             Assert.Null(JsonConvert.DeserializeObject<SkillEffectResult>("{\"csp\":0}").skillData);
@@ -290,7 +291,7 @@ public class DataTests
             Assert.Equal(new[] { "For Rat and Rabbit leagues", "For Rabbit, Horse and Buffalo leagues", "For Horse, Buffalo, Elephant and Fox leagues",
                 "For Elephant and carnivore leagues", "" }, all.Select(d => d.GetLeagueDesc()));
 
-            Assert.Equal(new[] { "2성을 넘는 캐릭터는\\n모두 2성으로 바뀌어 출전해요!", "", "3성을 넘는 캐릭터는\\n모두 3성으로 바뀌어 출전해요!", "", "4성을 넘는 캐릭터는\\n모두 4성으로 바뀌어 출전해요!", "" },
+            Assert.Equal(new[] { "Characters above 2 stars\\nenter as 2-star characters!", "", "Characters above 3 stars\\nenter as 3-star characters!", "", "Characters above 4 stars\\nenter as 4-star characters!", "" },
                 new[] { (0, 3), (0, 2), (1, 4), (1, 3), (2, 5), (3, 5) }.Select(c => ((NormalModeDifficulty)c.Item1).IsSublatedToEnter(c.Item2)));
         }
     }

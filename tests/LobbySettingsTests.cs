@@ -107,6 +107,7 @@ public class LobbySettingsTests
     public void RecordTabsShowRecentAndScoreAtOnceOrAfterTheRequest()
     {
         using var host = new TestHost();
+        host.Server.State.User["carnivorousTenPlay"] = 5;
         Lobby(host);
         var recent = Lobby_Tab_Record_Recent.Instance.gameObject;
         var score = Lobby_Tab_Record_Score.Instance.gameObject;
@@ -115,6 +116,11 @@ public class LobbySettingsTests
         Assert.True(recent.activeSelf && !score.activeSelf && Selected("RECENT") && !Selected("SCORE"));
         Assert.Equal(L("최근 게임"), Text(record, "Label_Record_Title"));
         TestHost.Run(() => recent.transform.Find("Scroll_Record_Recent/Grid").childCount == 2);
+        Tab("SCORE");
+        Assert.False(score.activeSelf);
+        TestHost.Run(() => score.activeSelf);
+        Assert.Equal(LocalizationDB.StringFormat("{0}위", 120), Text(score.transform, "Label_Rank"));
+        Assert.Equal(L("내 지난 싸움을 확인하자"), Text(record, "Label_Record_Title"));
 
         foreach (var (assigning, tenPlay) in new[] { (false, 0), (true, 5) })
         {
@@ -126,14 +132,6 @@ public class LobbySettingsTests
             Assert.True(score.activeSelf && !recent.activeSelf && Selected("SCORE"));
             Assert.Equal(L("기록 없음"), Text(score.transform, "Label_Rank"));
         }
-
-        Tab("RECENT");
-        LobbyResult.isAssigningLeague = false;
-        Tab("SCORE");
-        Assert.False(score.activeSelf);
-        TestHost.Run(() => score.activeSelf);
-        Assert.Equal(LocalizationDB.StringFormat("{0}위", 120), Text(score.transform, "Label_Rank"));
-        Assert.Equal(L("내 지난 싸움을 확인하자"), Text(record, "Label_Record_Title"));
 
         Click(record, "Btn_Close", "OnClickRecord");
         Assert.False(record.gameObject.activeSelf);
@@ -154,7 +152,7 @@ public class LobbySettingsTests
 
         Assert.Equal(new[] { false, true, true, false, false, true, false, true, true, true },
             new[] { On(Bgm + "On"), On(Bgm + "Off"), On(Fx + "On"), On(Fx + "Off"), On(Search + "On"), On(Search + "Off"), On(Push + "On"), On(Push + "Off"), On(Bottom + "Obj_Setting_Info_Problem/Icon_New"), settings.userInit.activeSelf });
-        Assert.Equal(LocalizationControl.GetTextData(eTextPath_01.Lobby_LUI, eTextPath_02.Setting, "Language_JPN"), Text(settings, Right + "Obj_Setting_Language/Btn_YN_Language/Label_Language"));
+        Assert.Equal("日本語", Text(settings, Right + "Obj_Setting_Language/Btn_YN_Language/Label_Language"));
         Assert.Equal(L("네이버카페"), settings.lbForum.text);
 
         Tap("Btn_Setting_Close");
@@ -285,6 +283,7 @@ public class LobbySettingsTests
         Assert.False(terms.gameObject.activeSelf || terms.transform.Find("Obj_AccessTerms_Desc").gameObject.activeSelf);
 
         string encrypted = GlobalData.GetEncryptedUserNum();
+        long userNum = LobbyResult.user.userNum;
         Tap("Btn_Setting_UserInfo");
         Assert.Contains(L("경고"), TestHost.PopupText);
         TestHost.RunFrames(10);
@@ -293,6 +292,9 @@ public class LobbySettingsTests
         TestHost.Run(() => Scene == SceneName.Title.ToString());
         Assert.Empty(GlobalData.GetEncryptedUserNum());
         Assert.Empty(LobbyRoutes.Current.PotentialSkills);
+        host.BootToLobby();
+        Assert.NotEqual(encrypted, GlobalData.GetEncryptedUserNum());
+        Assert.NotEqual(userNum, LobbyResult.user.userNum);
     }
 
     [Fact]

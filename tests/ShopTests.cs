@@ -119,6 +119,12 @@ public class ShopTests
             LobbyResult.user.gem = 45;
             Assert.Equal(940, Buy(GameDB.product.FindBasicProduct("GDGM002")).user.gem);
             Assert.Equal(940, Server(host, "gem"));
+
+            var bear = GameDB.product.FindBasicProduct("GDBP001");
+            Assert.Equal(900, Buy(bear).user.bearPoint);
+            host.Server.State.User["bearPoint"] = 99;
+            Lobby_Product_Manager.inst.PurchaseItem(bear, null);
+            AwaitPopup(LocalizationDB.Dynamic("포인트부족"));
         }
     }
 
@@ -131,8 +137,7 @@ public class ShopTests
             LobbyResult.user.gem = 19;
             LobbyResult.user.gold = 499;
             LobbyResult.user.bearPoint = 0;
-            var bear = new ProductConfigData { productId = "BPGM001", originalPrice = 1, purchaseMethod = PurchaseMethod.BEARPOINT };
-            foreach (var (product, text) in new[] { (GameDB.product.FindBooster("GBGM001"), "보석부족"), (GameDB.product.Find("RCGD001"), "금화부족"), (bear, "포인트부족") })
+            foreach (var (product, text) in new[] { (GameDB.product.FindBooster("GBGM001"), "보석부족"), (GameDB.product.Find("RCGD001"), "금화부족"), (GameDB.product.FindBasicProduct("GDBP001"), "포인트부족") })
             {
                 Lobby_Product_Manager.inst.PurchaseItem(product, r => bought = true);
                 Assert.EndsWith(LocalizationDB.Dynamic(text), TestHost.PopupText);
@@ -365,6 +370,7 @@ public class ShopTests
             AwaitPopup(LocalizationDB.Dynamic("닉네임 변경 성공"));
             Assert.Equal("Hunter7", LobbyResult.user.nickname);
             Assert.Equal("Hunter7", (string)host.Server.State.User["nickname"]);
+            Assert.Equal(900, Server(host, "gem"));
             Assert.Equal("Hunter7", Label(Lobby_Main.Instance, "Obj_Main_User/Label_Nickname"));
         }
     }

@@ -33,7 +33,13 @@ namespace GameServer
                 var key = (string)(await ServerState.Body(ctx))["encryptedUserNum"];
                 lock (state.Lock)
                 {
-                    if (!string.IsNullOrEmpty(key) && key != state.EncryptedUserNum)
+                    if (string.IsNullOrEmpty(key))
+                    {
+                        if (state.EncryptedUserNum != null)
+                            state.User = ServerState.NewUser((long)state.User["userNum"] + 1);
+                        state.EncryptedUserNum = Guid.NewGuid().ToString("N");
+                    }
+                    else if (key != state.EncryptedUserNum)
                         return ServerState.Fail(NoUserExists, "no such user");
                     state.SessionKey = Guid.NewGuid().ToString("N");
                     var session = new JObject { ["shardNum"] = 1, ["sessionKey"] = state.SessionKey };
@@ -69,6 +75,10 @@ namespace GameServer
                 {
                     if (IsTaken(state, name))
                         return ServerState.Fail(NickNameExists, "nickname exists");
+                    var product = LobbyRoutes.FindProduct(state, "NICKNAME", "ptp");
+                    var refused = LobbyRoutes.Pay(state, product, (int)product["opr"]);
+                    if (refused != null)
+                        return refused;
                     state.User["nickname"] = name;
                     return UserReply(state);
                 }

@@ -117,20 +117,28 @@ namespace GameServer
                 var method = (string)product["pmt"];
                 if (paidBy == null && method == "IAP")
                     return ServerState.Fail(PaymentInvalidReceipt, "store product " + pid + " is paid in the store");
-                var currency = Array.IndexOf(Currencies, method);
-                if (paidBy == null && currency >= 0)
-                {
-                    var key = CurrencyKeys[currency];
-                    if ((int)state.User[key] < price)
-                        return ServerState.Fail(RackOfGem + currency, "not enough " + key);
-                    state.User[key] = (int)state.User[key] - price;
-                }
+                var refused = paidBy == null ? Pay(state, product, price) : null;
+                if (refused != null)
+                    return refused;
 
                 var result = Give(state, data, product);
                 result["spa"] = price;
                 data.PurchaseHistories.Add(new JObject { ["usn"] = state.User["userNum"], ["pid"] = pid, ["ldt"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 1000 });
                 return ServerState.Ok(new JObject { ["user"] = state.User.DeepClone(), ["purchaseResult"] = result });
             }
+        }
+
+        // Takes price off the user's currency the product is paid with; the shortage error when short, else null.
+        public static IResult Pay(ServerState state, JObject product, int price)
+        {
+            var currency = Array.IndexOf(Currencies, (string)product["pmt"]);
+            if (currency < 0)
+                return null;
+            var key = CurrencyKeys[currency];
+            if ((int)state.User[key] < price)
+                return ServerState.Fail(RackOfGem + currency, "not enough " + key);
+            state.User[key] = (int)state.User[key] - price;
+            return null;
         }
 
         // Gives what a catalogue row holds (currency or booster amount, a potential skill for amt days, a character, a pack's
@@ -159,11 +167,11 @@ namespace GameServer
             return result;
         }
 
-        // The row of the shipped catalogue (GameData/product.json, keys as ProductConfigData: pid, opr, amt, pmt) whose id is pid.
-        static JObject FindProduct(ServerState state, string pid)
+        // The row of the shipped catalogue (GameData/product.json, keys as ProductConfigData: pid, ptp, opr, amt, pmt) whose key (the id unless named) is value.
+        public static JObject FindProduct(ServerState state, string value, string key = "pid")
         {
             return JObject.Parse(File.ReadAllText(Path.Combine(state.BundlesDir, "GameData", "product.json"))).Properties()
-                .SelectMany(list => list.Value.OfType<JObject>()).FirstOrDefault(row => (string)row["pid"] == pid);
+                .SelectMany(list => list.Value.OfType<JObject>()).FirstOrDefault(row => (string)row[key] == value);
         }
     }
 }

@@ -17,15 +17,9 @@ namespace GameServer
         public readonly object Lock = new object();
 
         // The client's User JSON; other route files read and change it (gem, gold...).
-        public JObject User = JObject.FromObject(new
-        {
-            userNum = 1, nickname = "Player", activeCharacterNum = 1, receivePushMsg = true, termsAgree = false,
-            bgm = true, soundEffect = true, lastword = "", watchword = "", appLanguageCode = "en", tutorialProgress = 0,
-            league = 1, gem = 1000, gold = 1000, bearPoint = 1000, activatedPotentialSkillId = 0,
-            goldBoosterRemainCount = 0, goldBoostTimerRemainSeconds = 0, leagueRankBoosterRemainCount = 0,
-            leagueRankBoostTimerRemainSeconds = 0, freeReviveRemainSeconds = 0,
-        });
-        public string EncryptedUserNum = Guid.NewGuid().ToString("N");
+        public JObject User = NewUser(1);
+        // The key of User's account; null until a login without a key takes User as its new account.
+        public string EncryptedUserNum;
         public string SessionKey;
         public JObject Session;
         public string UserAgent;
@@ -57,6 +51,19 @@ namespace GameServer
         public ServerState(string bundlesDir)
         {
             BundlesDir = bundlesDir;
+        }
+
+        // A new account's user.
+        public static JObject NewUser(long userNum)
+        {
+            return JObject.FromObject(new
+            {
+                userNum, nickname = "Player", activeCharacterNum = 1, receivePushMsg = true, termsAgree = false,
+                bgm = true, soundEffect = true, lastword = "", watchword = "", appLanguageCode = "en", tutorialProgress = 0,
+                league = 1, gem = 1000, gold = 1000, bearPoint = 1000, activatedPotentialSkillId = 0,
+                goldBoosterRemainCount = 0, goldBoostTimerRemainSeconds = 0, leagueRankBoosterRemainCount = 0,
+                leagueRankBoostTimerRemainSeconds = 0, freeReviveRemainSeconds = 0, isAssigningLeague = false, carnivorousTenPlay = 0,
+            });
         }
 
         public static IResult Ok(object rst)
