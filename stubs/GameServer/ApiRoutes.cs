@@ -44,7 +44,13 @@ namespace GameServer
                 var key = (string)(await ServerState.Body(ctx))["encryptedUserNum"];
                 lock (state.Lock)
                 {
-                    if (!string.IsNullOrEmpty(key) && key != state.EncryptedUserNum)
+                    if (string.IsNullOrEmpty(key))
+                    {
+                        if (state.EncryptedUserNum != null)
+                            state.User = ServerState.NewUser((long)state.User["userNum"] + 1);
+                        state.EncryptedUserNum = Guid.NewGuid().ToString("N");
+                    }
+                    else if (key != state.EncryptedUserNum)
                         return ServerState.Fail(NoUserExists, "no such user");
                     state.SessionKey = Guid.NewGuid().ToString("N");
                     var session = new JObject { ["shardNum"] = 1, ["sessionKey"] = state.SessionKey };
@@ -80,6 +86,10 @@ namespace GameServer
                 {
                     if (IsTaken(state, name))
                         return ServerState.Fail(NickNameExists, "nickname exists");
+                    var product = LobbyRoutes.FindProduct(state, "NICKNAME", "ptp");
+                    var refused = LobbyRoutes.Pay(state, product, (int)product["opr"]);
+                    if (refused != null)
+                        return refused;
                     state.User["nickname"] = name;
                     return UserReply(state);
                 }
@@ -124,7 +134,7 @@ namespace GameServer
                     var product = LobbyRoutes.FindProduct(state, pid);
                     if (skin == null || product == null)
                         return ServerState.Fail(LobbyRoutes.UnknownError, "no such skin product " + pid);
-                    var refused = LobbyRoutes.Pay(state, (string)product["pmt"], (int)product["opr"]);
+                    var refused = LobbyRoutes.Pay(state, product, (int)product["opr"]);
                     if (refused != null)
                         return refused;
                     if (!state.OwnSkins.Any(s => JToken.DeepEquals(s, skin)))

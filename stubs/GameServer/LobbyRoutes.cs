@@ -127,7 +127,7 @@ namespace GameServer
                 var method = (string)product["pmt"];
                 if (paidBy == null && method == "IAP")
                     return ServerState.Fail(PaymentInvalidReceipt, "store product " + pid + " is paid in the store");
-                var refused = paidBy == null ? Pay(state, method, price) : null;
+                var refused = paidBy == null ? Pay(state, product, price) : null;
                 if (refused != null)
                     return refused;
 
@@ -138,10 +138,10 @@ namespace GameServer
             }
         }
 
-        // Takes the price off the user's currency of that PurchaseMethod; answers the shortage error when short, else null.
-        public static IResult Pay(ServerState state, string method, int price)
+        // Takes price off the user's currency the product is paid with; the shortage error when short, else null.
+        public static IResult Pay(ServerState state, JObject product, int price)
         {
-            var currency = Array.IndexOf(Currencies, method);
+            var currency = Array.IndexOf(Currencies, (string)product["pmt"]);
             if (currency < 0)
                 return null;
             var key = CurrencyKeys[currency];
@@ -177,11 +177,11 @@ namespace GameServer
             return result;
         }
 
-        // The row of the shipped catalogue (GameData/product.json, keys as ProductConfigData: pid, opr, amt, pmt) whose id is pid.
-        public static JObject FindProduct(ServerState state, string pid)
+        // The row of the shipped catalogue (GameData/product.json, keys as ProductConfigData: pid, ptp, opr, amt, pmt) whose key (the id unless named) is value.
+        public static JObject FindProduct(ServerState state, string value, string key = "pid")
         {
             return JObject.Parse(File.ReadAllText(Path.Combine(state.BundlesDir, "GameData", "product.json"))).Properties()
-                .SelectMany(list => list.Value.OfType<JObject>()).FirstOrDefault(row => (string)row["pid"] == pid);
+                .SelectMany(list => list.Value.OfType<JObject>()).FirstOrDefault(row => (string)row[key] == value);
         }
     }
 }
