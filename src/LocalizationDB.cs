@@ -34,7 +34,8 @@ public static class LocalizationDB
 
     public static string Dynamic(string key)
     {
-        return Find(key) ?? key;
+        string text = Find(key);
+        return text != null ? text : key;
     }
 
     /// <summary>
@@ -42,7 +43,8 @@ public static class LocalizationDB
     /// </summary>
     public static string IgnoreDynamic(string key)
     {
-        return Find(key) ?? string.Empty;
+        string text = Find(key);
+        return text != null ? text : string.Empty;
     }
 
     public static string StringFormat(string key, params object[] args)
