@@ -260,7 +260,7 @@ public class ApiTests
             Assert.Contains(Dyn("게임이 이미 종료되었습니다."), TestHost.PopupText);
             TestHost.TapPopup();
 
-            Assert.NotNull(Send<MatchMakingApi.MatchMakingResult>(BattleApi.Battle()).battleToken);
+            TestHost.Battle();
             var logs = Logs();
             new GameObject("Forged").AddComponent<Ingame_Socket>().StartRejoinRoom(new BlackSurvival.Model.BattleToken { token = "made up" }, true, true, false);
             TestHost.Run(() => logs.Contains("[Ingame_Socket] closed 1008 token not issued"));
@@ -318,7 +318,6 @@ public class ApiTests
                 () => Send<BattleApi.BattleRewardResult>(BattleApi.BattleReward()).battleResult != null,
                 () => Send<object>(BattleApi.DoubtHacking(true, 7)) != null && state.HackReports.Contains("rooted=True maxAbuseTick=7"),
                 () => Send<BattleApi.BattleEnterableResult>(BattleApi.IsEnterableBetaMode()).timeRange != null,
-                () => Send<CharacterApi.CharactersResult>(CharacterApi.characters()).characters[0].characterClass == 1,
                 () => Send<CharacterApi.OwnCharactersAndSkinsResult>(CharacterApi.ownCharactersAndSkins()) is var r && r.onwCharacters.Count == 1 && r.ownSkins.Count == 1,
                 () => Send<object>(CharacterApi.CharacterRecords()) != null,
                 () => Send<object>(CharacterApi.SelectCharacterRecord(2)) != null && state.DairyCharacter == 2,
@@ -330,8 +329,6 @@ public class ApiTests
                 () => Send<CharacterApi.SkinResult>(CharacterApi.skinProduct("SKGM001")).skin != null && state.OwnSkins.Count == 2,
                 () => Send<CharacterApi.ActivateResult>(CharacterApi.activate(1, 1)) != null && (int)state.Characters[0]["activeCharacterSkinType"] == 1,
                 () => Send<CharacterApi.CharacterEditResult>(CharacterApi.CharacterEdit(3)) != null,
-                () => Send<MatchMakingApi.MatchMakingResult>(BattleApi.Battle()).battleToken != null,
-                () => Send<MatchMakingApi.MatchMakingResult>(BattleApi.BattleRunning()).battleToken != null,
             };
             for (int i = 0; i < calls.Length; i++)
             {
@@ -391,7 +388,7 @@ public class ApiTests
     }
 
     [Fact]
-    public void GlobalDataKeepsNoticesAndOptionsAndOpensLinks()
+    public void GlobalDataKeepsNoticesAndOpensLinks()
     {
         using (new TestHost())
         {

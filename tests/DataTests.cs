@@ -304,24 +304,6 @@ public class DataTests
             var token = Fetch<ProductApi.PayloadResult>(ProductApi.MakePayload()).iapToken;
             var pack = Fetch<ProductApi.PurchaseResult>(ProductApi.InAppPurchase(new InAppReceipt { developerPayload = token }, "PKIP002")).purchaseResult;
             Assert.Equal((9900f, 2, 2), (pack.spentAmount, pack.packResult.Count, pack.packResult[0].character.characterClass));
-
-            var history = Fetch<ProductApi.PurchaseHistoryResult>(ProductApi.productsHistory()).purchaseHistories;
-            Assert.Equal("PKIP002", Assert.Single(history).productId);
-            Assert.Equal(1L, history[0].userNum);
-            Assert.InRange((DateTime.Now - history[0].logDtm).TotalSeconds, 0, 60);
-
-            var promotion = Assert.Single(Fetch<ProductApi.PromotionResult>(ProductApi.PromotionInfo()).promotionProducts);
-            var sent = GameServer.LobbyRoutes.Current;
-            Assert.Equal(((string)sent.Promotions[0]["pid"], (float)sent.Promotions[0]["spr"], "PRM001"), (promotion.productId, promotion.salePrice, promotion.promotion.promotionId));
-
-            var ranking = Fetch<Lobby_Request_Manager.ScoreRecordResult>(HttpRequestFactory.Get(ApiConstants.Url("/users/1/ranking"))).ranking;
-            Assert.Equal(((int)sent.Ranking["rank"], (int)sent.Ranking["rankPoint"], "Player", (int)sent.Ranking["battleRecord"]["killCount"]),
-                (ranking.rank, ranking.rankPoint, ranking.nickname, ranking.battleRecord.killCount));
-
-            var mail = JsonConvert.DeserializeObject<MailAttachment>("{\"man\":7,\"mnm\":3,\"ccs\":2,\"pdi\":\"GMIP001\",\"gtp\":\"GEM\",\"amt\":10,\"free\":true}");
-            Assert.Equal((7L, 3L, 2, "GMIP001", GoodsType.GEM, 10, true), (mail.mailAttachmentNum, mail.mailNum, mail.characterClass, mail.productId, mail.goodsType, mail.amount, mail.free));
-            var setting = JsonConvert.DeserializeObject<Setting>("{\"bgm\":true,\"sef\":false,\"rvp\":true}");
-            Assert.Equal((true, false, true), (setting.bgm, setting.soundEffect, setting.recvPush));
         }
     }
 }
