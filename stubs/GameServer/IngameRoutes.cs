@@ -305,7 +305,7 @@ namespace GameServer
                         JToken oldSkill = old != null ? ItemRows()[(int)old["item"]]["itemSpecialty"] : null;
                         if (skill != null || oldSkill != null)
                         {
-                            skillStatus = new JObject { ["isp"] = skill ?? oldSkill, ["isa"] = skill != null, ["rdu"] = ITEM_SKILL_DURATION, ["rco"] = SKILL_COOLTIME };
+                            skillStatus = new JObject { ["isp"] = skill != null ? skill : oldSkill, ["isa"] = skill != null, ["rdu"] = ITEM_SKILL_DURATION, ["rco"] = SKILL_COOLTIME };
                         }
                     }
                     else
