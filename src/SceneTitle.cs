@@ -25,7 +25,6 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
         progressBar = UIPanel.Find("ProgressBar").GetComponent<UIProgressBar>();
         UIPanel.Find("Panel_AccessTerms").gameObject.SetActive(false);
 
-        helper = gameObject.AddComponent<GameInitializeHelper>();
         progress = new InitializeProgressUIDelegate(SetSubText, SetProgressBar);
     }
 
@@ -35,12 +34,19 @@ public class SceneTitle : MonoBehaviourInstance<SceneTitle>
     }
 
     /// <summary>
-    /// Stops whatever the chain was doing (pending retries included), hides the terms panel and runs
-    /// new entries from the first, so a request of an earlier run moves only that run's entries.
+    /// Stops whatever the chain was doing: the earlier run's helper goes, with its coroutines and pending retries, so
+    /// a request of that run can neither move nor restart its steps. Hides the terms panel and runs new entries from
+    /// the first on a helper of their own.
     /// </summary>
     public void InitApp()
     {
-        helper.StopAllCoroutines();
+        if (helper != null)
+        {
+            helper.gameObject.SetActive(false);
+            Destroy(helper.gameObject);
+        }
+        helper = new GameObject("GameInitializeHelper").AddComponent<GameInitializeHelper>();
+        helper.transform.SetParent(transform);
         UIPanel.Find("Panel_AccessTerms").gameObject.SetActive(false);
         entries = new List<GameInitializeEntryBase>()
         {
