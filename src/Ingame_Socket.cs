@@ -61,7 +61,7 @@ public class Ingame_Socket : MonoBehaviour
         webSocket = new WebSocket(new Uri(url));
         webSocket.OnOpen = OnOpen;
         webSocket.OnMessage = OnMessage;
-        webSocket.OnClosed = (ws, code, reason) => ArchLogger.Log("[Ingame_Socket] closed {0} {1}", code, reason);
+        webSocket.OnClosed = OnClosed;
         webSocket.OnError = OnError;
         webSocket.Open();
 
@@ -241,6 +241,15 @@ public class Ingame_Socket : MonoBehaviour
         outbox.Clear();
     }
 
+    private void OnClosed(WebSocket ws, ushort code, string reason)
+    {
+        ArchLogger.Log("[Ingame_Socket] closed {0} {1}", code, reason);
+        if (ws == webSocket)
+        {
+            Disconnected();
+        }
+    }
+
     private void OnError(WebSocket ws, Exception ex)
     {
         if (ws != webSocket)
@@ -248,7 +257,21 @@ public class Ingame_Socket : MonoBehaviour
             return;
         }
         ArchLogger.Exception(ex);
-        PopUpControl.inst.Error(LocalizationDB.Dynamic("알림"), LocalizationDB.Dynamic("서버와의 연결이 끊어졌습니다."), GlobalData.LoadTitleScene);
+        Disconnected();
+    }
+
+    /// <summary>
+    /// A close the game did not ask for: the socket is ended at once, and the object goes with the move to the title.
+    /// </summary>
+    private void Disconnected()
+    {
+        CancelInvoke();
+        CloseSocket();
+        PopUpControl.inst.Error(LocalizationDB.Dynamic("알림"), LocalizationDB.Dynamic("서버와의 연결이 끊어졌습니다."), () =>
+        {
+            Destroy(gameObject);
+            GlobalData.LoadTitleScene();
+        });
     }
 
     private void CloseSocket()

@@ -244,7 +244,7 @@ public class ApiTests
     }
 
     [Fact]
-    public void LobbyResumeAnswerRejoinsAndAnUnissuedTokenIsRefused()
+    public void LobbyResumeAnswerRejoinsTheRunningMatch()
     {
         using (var host = new TestHost())
         {
@@ -261,9 +261,6 @@ public class ApiTests
             TestHost.TapPopup();
 
             TestHost.Battle();
-            var logs = Logs();
-            new GameObject("Forged").AddComponent<Ingame_Socket>().StartRejoinRoom(new BlackSurvival.Model.BattleToken { token = "made up" }, true, true, false);
-            TestHost.Run(() => logs.Contains("[Ingame_Socket] closed 1008 token not issued"));
             RequestDelegate.request<object>(BattleApi.Battle(), null);
             TestHost.Run(() => TestHost.PopupShown);
             Assert.Contains(Dyn("진행중인 게임으로 재접속합니다."), TestHost.PopupText);

@@ -321,6 +321,35 @@ public class IngamePanelTests
     }
 
     [Fact]
+    public void DyingInACounterAttackShowsTheResultOnlyAfterItPlays()
+    {
+        using var host = Join(out IngameRoutes.Match match);
+        match.SearchItems.Clear();
+        match.SearchMonsterClass = 0;
+        match.Me["characterAbility"]["health"] = 15f;
+        Socket.Search();
+        Until(Seq.Encounter);
+        Socket.StartAttack(0, "Rival", WeaponType.PUNCH);
+        TestHost.Run(() => Ingame.inst.state.phase == IngameState.Phase.Ended);
+        Assert.True(BattleManager.Instance.GetBattleMode() == BattleMode.CounterAttack && BattleManager.Instance.GetSequence() == Seq.None);
+    }
+
+    [Fact]
+    public void AServerCloseIsToldAtOnceAndOkGoesToTheTitleWithoutTheSocket()
+    {
+        using var host = new TestHost();
+        host.BootToLobby();
+        new GameObject("PopUp").AddComponent<PopUpControl>();
+        TestHost.Battle();
+        new GameObject("Ingame_Socket").AddComponent<Ingame_Socket>().StartRejoinRoom(new BattleToken { token = "made up" }, true, true, false);
+        TestHost.Run(() => TestHost.PopupShown);
+        Assert.Contains(LocalizationDB.Dynamic("서버와의 연결이 끊어졌습니다."), TestHost.PopupText);
+        TestHost.TapPopup();
+        TestHost.Run(() => GlobalData.IsLoadedScene(SceneName.Title));
+        Assert.Null(Ingame_Socket.Instance);
+    }
+
+    [Fact]
     public void SurpriseAttackAndForcedEndOfBattle()
     {
         using var host = Join(out _);
