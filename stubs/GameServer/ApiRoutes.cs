@@ -134,11 +134,12 @@ namespace GameServer
                     var product = LobbyRoutes.FindProduct(state, pid);
                     if (skin == null || product == null)
                         return ServerState.Fail(LobbyRoutes.UnknownError, "no such skin product " + pid);
+                    if (state.OwnSkins.Any(s => JToken.DeepEquals(s, skin)))
+                        return ServerState.Fail(LobbyRoutes.NoCharacterSkinExists, "skin already owned " + pid);
                     var refused = LobbyRoutes.Pay(state, product, (int)product["opr"]);
                     if (refused != null)
                         return refused;
-                    if (!state.OwnSkins.Any(s => JToken.DeepEquals(s, skin)))
-                        state.OwnSkins.Add(skin.DeepClone());
+                    state.OwnSkins.Add(skin.DeepClone());
                     return ServerState.Ok(new JObject { ["skin"] = skin.DeepClone() });
                 }
             });

@@ -13,7 +13,7 @@ namespace GameServer
     public static class LobbyRoutes
     {
         // The client's ErrorType counts up from BATTLE_WAITING = 0.
-        public const int UnknownError = 3;
+        public const int UnknownError = 3, NoCharacterSkinExists = 8;
         const int InvalidPromotion = 9, RackOfGem = 11, PaymentInvalidReceipt = 17, PaymentInvalidToken = 18;
 
         // PurchaseMethod names paid with the user's currency, and their User keys (IAP is paid in the store).
