@@ -29,6 +29,18 @@ public class IngamePanelTests
         return host;
     }
 
+    // Joins with the given health and meets the stand-in's rival: searches find no items and no monsters.
+    private static TestHost MeetRival(float health, out IngameRoutes.Match match)
+    {
+        TestHost host = Join(out match);
+        match.SearchItems.Clear();
+        match.SearchMonsterClass = 0;
+        match.Me["characterAbility"]["health"] = health;
+        Socket.Search();
+        Until(Seq.Encounter);
+        return host;
+    }
+
     private static void Scene(bool intro)
     {
         root = new GameObject("UI Root").transform;
@@ -309,12 +321,7 @@ public class IngamePanelTests
     [Fact]
     public void DyingInTheRivalsAmbushEndsTheMatch()
     {
-        using var host = Join(out IngameRoutes.Match match);
-        match.SearchItems.Clear();
-        match.SearchMonsterClass = 0;
-        match.Me["characterAbility"]["health"] = 10f;
-        Socket.Search();
-        Until(Seq.Encounter);
+        using var host = MeetRival(10f, out _);
         Socket.Search();
         TestHost.Run(() => Ingame.inst.state.phase == IngameState.Phase.Ended);
         Assert.NotNull(TestHost.Battle());
@@ -323,12 +330,7 @@ public class IngamePanelTests
     [Fact]
     public void DyingInACounterAttackShowsTheResultOnlyAfterItPlays()
     {
-        using var host = Join(out IngameRoutes.Match match);
-        match.SearchItems.Clear();
-        match.SearchMonsterClass = 0;
-        match.Me["characterAbility"]["health"] = 15f;
-        Socket.Search();
-        Until(Seq.Encounter);
+        using var host = MeetRival(15f, out _);
         Socket.StartAttack(0, "Rival", WeaponType.PUNCH);
         TestHost.Run(() => Ingame.inst.state.phase == IngameState.Phase.Ended);
         Assert.True(BattleManager.Instance.GetBattleMode() == BattleMode.CounterAttack && BattleManager.Instance.GetSequence() == Seq.None);
@@ -408,14 +410,10 @@ public class IngamePanelTests
     [Fact]
     public void RivalCountersThenKillingTheLastRivalWinsWithTheKills()
     {
-        using var host = Join(out IngameRoutes.Match match);
+        using var host = MeetRival(100f, out IngameRoutes.Match match);
         BattleManager battle = BattleManager.Instance;
         var result = Ingame_Panel<Ingame_Result>.inst;
-        match.SearchItems.Clear();
-        match.SearchMonsterClass = 0;
         Assert.False(result.gameObject.activeSelf || Active("GameWinEffect"));
-        Socket.Search();
-        Until(Seq.Encounter);
         Socket.StartAttack(0, "Rival", WeaponType.PUNCH);
         TestHost.Run(() => battle.GetBattleMode() == BattleMode.CounterAttack);
         Until(Seq.None);
