@@ -8,7 +8,7 @@ public class ArchPushHandler_Ios : ArchPushHandler, IPushHandler
     #region Global variable
     public bool isDone = false;
     /// <summary>
-    /// Set by the first resume while unresolved. Done clears it for the next round.
+    /// Set by the first resume after a registration. Each registration clears it for its round.
     /// </summary>
     private bool isSelectedAgreement = false;
     #endregion
@@ -20,7 +20,6 @@ public class ArchPushHandler_Ios : ArchPushHandler, IPushHandler
     }
     public void Done()
     {
-        isSelectedAgreement = false;
         isDone = true;
     }
     #endregion
@@ -39,6 +38,7 @@ public class ArchPushHandler_Ios : ArchPushHandler, IPushHandler
 
     public void RegisterForPush()
     {
+        isSelectedAgreement = false;
         ArchLogger.Debug("[GameInitializeEntry_Push.ResisterForPush] isCheckableRegistered = {0}", IsCheckableRestered());
         ArchLogger.Debug("[GameInitializeEntry_Push.ResisterForPush] isRegisteredApple = {0}", IsRegistered());
         if (!IsCheckableRestered())
@@ -92,7 +92,7 @@ public class ArchPushHandler_Ios : ArchPushHandler, IPushHandler
 
     /// <summary>
     /// Acts only on resume (pause false), and only once per round, because the flag stays set until
-    /// Done. Push is then saved as off on the server.
+    /// the next registration. Push is then saved as off on the server.
     /// </summary>
     private void OnApplicationPause(bool pause)
     {

@@ -444,6 +444,8 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
         else if (currentSequence < Sequence.PostProcess)
         {
             //전투종료상황인데, PostProcess가 되지 않은 상황
+            StopAllCoroutines();
+            MonoBehaviourInstance<BattleCharacter>.inst.StopAllCoroutines();
             PostProcessBattle(savedMyResult, savedEnemyResult);
         }
 

@@ -51,8 +51,10 @@ public class GameWinEffect : Ingame_Panel<GameWinEffect>
         }
 
         ArchLogger.Log("[WIN] GameWin");
-        // Resets the wait budget so each win gets the full five seconds in CheckIngameStatus.
+        // Resets the wait budget so each win gets the full five seconds in CheckIngameStatus, and
+        // the end button so each win can open the result.
         waitTime = 0f;
+        isClickedBtnEnd = false;
 
         GlobalData.ModeStatus = GameMode.PLAYEND;                      
         MonoBehaviourInstance<Ingame_MainCollider>.Instance.CloseAllPopupPanel();

@@ -1435,9 +1435,8 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 				fieldSkillButton.OnChangeSkillButton(name, icon);
 				break;
 			case SkillActivateType.Combat:
+				CombatSpecialty = data;
 				combatSkillButton.OnChangeSkillButton(name, icon);
-				// CombatSpecialty is not replaced here, unlike the field and potential entries, so
-				// combat use still goes through the data stored earlier.
 				break;
 			case SkillActivateType.Potential:
 				potential = data;

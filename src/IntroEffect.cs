@@ -75,7 +75,11 @@ public class IntroEffect : MonoBehaviourInstance<IntroEffect>
             ArchLogger.DebugHighlight("IntroEffect From lobby");
             base.GetComponent<UIPanel>().alpha = 1;
             SoundManager.Instance.PlaySoundFX(SoundFXType.INTRO_BGM);
-            StartCoroutine(FadeOut());
+            StartCoroutine("FadeOut");
+        }
+        else if (Ingame_Socket.Instance == null)
+        {
+            WaitOtherPlayers();
         }
         else
         {
@@ -98,7 +102,7 @@ public class IntroEffect : MonoBehaviourInstance<IntroEffect>
         // Stops any running fade so that calling WaitOtherPlayers again restarts the sequence.
         StopCoroutine("FadeOut");
         StopCoroutine("FadeIn");
-        StartCoroutine(FadeOut());
+        StartCoroutine("FadeOut");
     }
 
     private void SetLabel(string msg)
@@ -138,7 +142,7 @@ public class IntroEffect : MonoBehaviourInstance<IntroEffect>
         }
         goLabelFront.SetActive(false);
         yield return new WaitForSeconds(0.6f);
-        StartCoroutine(FadeIn());
+        StartCoroutine("FadeIn");
     }
     /// <summary>
     /// Each frame moves the shades 2 units apart until the top reaches y 450. It restarts itself
@@ -162,7 +166,7 @@ public class IntroEffect : MonoBehaviourInstance<IntroEffect>
             shade.GetComponent<UISprite>().color = new Color32(255, 255, 255, baseAlpha);
 
             yield return null;
-            StartCoroutine(FadeIn());
+            StartCoroutine("FadeIn");
         }
         else
         {

@@ -330,6 +330,10 @@ public class HudTests
             TestHost.Run(() => !Enabled(basic, "CombatCommand/Skill") && game.gameStatus == GameContext.IngameStatus.Idle);
             Assert.Equal("Rival", match.Target);
             Assert.Equal(70f, (float)match.Opponent["health"]);
+
+            var torpedo = new CharacterSpecialtyData(GameDB.specialty.Find(Specialty.HUMAN_TORPEDO), 0f, false);
+            Ingame.inst.eventManager.OnChangeSkillButton(torpedo, "Torpedo", "");
+            Assert.Same(torpedo, basic.GetCurrentSpecialtyData(Specialty.HUMAN_TORPEDO));
         }
     }
 

@@ -376,7 +376,7 @@ public class IngamePanelTests
         int updates = 0;
         Ingame.inst.eventManager.OnEquipmentsUpdated += e => updates++;
         battle.Encounter(mine, Hit(true, 100), null, Rival(), WeaponType.PUNCH);
-        TestHost.RunFrames(3);
+        TestHost.RunFrames(45);
         battle.ForceEndBattle();
         TestHost.RunFrames(120);
         Assert.Equal(1, updates);
@@ -439,6 +439,11 @@ public class IngamePanelTests
         Click("GameWinEffect/Btn_Result");
         Assert.False(result.gameObject.activeSelf);
         Assert.NotNull(TestHost.Battle());
+
+        Ingame_Panel<GameWinEffect>.inst.GameWin();
+        TestHost.Run(() => Active("GameWinEffect/Btn_Result"));
+        Click("GameWinEffect/Btn_Result");
+        Assert.True(result.gameObject.activeSelf);
     }
 
     [Fact]
@@ -476,6 +481,11 @@ public class IngamePanelTests
             Assert.Equal(IngameState.Phase.Playing, Ingame.inst.state.phase);
             Assert.False(Active("Ingame_StartEquip"));
             Assert.Empty(Log());
+
+            EngineHost.Reset();
+            Scene(true);
+            TestHost.RunFrames(2);
+            Assert.True(IntroEffect.Instance.IsPlaying);
         }
     }
 }

@@ -338,6 +338,8 @@ public class LobbySettingsTests
         Assert.False(ios.IsDone());
         TestHost.Run(() => ios.IsDone());
         Assert.False(Saved(host, "receivePushMsg") || LobbyResult.user.receivePushMsg);
+        EngineHost.ApplicationPause(false);
+        Assert.True(ios.IsDone());
         Assert.Single(logs.FindAll(l => l.Contains("ModifyPushState")));
     }
 

@@ -342,6 +342,7 @@ public class StartupTests
                 {
                     if (TestHost.PopupShown && Shows(failed, TestHost.PopupText.Split(" / ")[1]))
                     {
+                        Assert.Equal(-1, PlayerPrefs.GetInt("Atlas", -1));
                         StartupRoutes.FailingCdn = StartupRoutes.FailingCdn == "/cdn-aws" ? "/cdn" : null;
                     }
                 }, 10);
