@@ -510,7 +510,7 @@ public class GameInitializeEntry_InitApp : GameInitializeEntryBase
         {
             // The old downloader is destroyed before the retry, so CreateDownloader makes a new
             // one instead of reusing the failed one.
-            UnityEngine.Object.Destroy(downloader);
+            UnityEngine.Object.Destroy(downloader.gameObject);
             progress.SetProgressValue(1);
 
             if (initResult != null)

@@ -345,6 +345,7 @@ public static class GlobalData
                     }
                     break;
                 case SceneName.Ingame:
+                case SceneName.Observer:
                 case SceneName.Story:
                     GlobalData.UnloadAtlasLobby();
                     GlobalData.LoadAtlasIngame();

@@ -47,10 +47,9 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 
 		DebuffType type = GetDebuffType(statusEffectStatus.statusEffectType);
 
-		// Effects with no message here reset the state, so a later field debuff or another effect
-		// can show its text.
+		// Effects with no message here leave the message shown and its state alone.
 		if (type == DebuffType.None)
-			debuffStatus = DebuffStatus.None;
+			return;
 		SetDebuffMsg(type);
 	}
 
@@ -504,6 +503,12 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 		isPlayingExp = false;
 	}
 
+	private void OnDisable()
+	{
+		// Disabling stops the runner, so the next exp update starts a new one on the queue left.
+		isPlayingExp = false;
+	}
+
 	/// <summary>
 	/// 전달받은 Exp 의 값이 progressbar 값보다 작다면
 	/// 현재의 progressbar 값을 100으로 채운 애니메이션을 보여줌
@@ -570,9 +575,9 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 				}
 				else
 				{
-					// At level 18 or above a target below the bar value is never reached once the
-					// bar sits at 1, so the loop keeps running each frame; an exp update for such
-					// a target should be kept out of this branch.
+					// At level 18 or above the bar fills and stays full, so the target becomes 1
+					// and the loop ends there.
+					exp = 1f;
 					ShowCurrentLevel();
 				}
 			}
@@ -1322,6 +1327,10 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 			Ingame.inst.eventManager.OnUpdateEquipFamiliarity -= SetFamiliarity;
 			Ingame.inst.eventManager.OnFieldStatusActivated -= DisableRestButton;
 			Ingame.inst.eventManager.OnFieldStatusDeactivated -= EnableRestButton;
+			Ingame.inst.eventManager.OnStatusEffectActivated -= CheckDebugEffect;
+			Ingame.inst.eventManager.OnStatusEffectDeactivated -= RemoveDebufMsg;
+			Ingame.inst.eventManager.OnFieldStatusActivated -= CheckFieldDebugEffect;
+			Ingame.inst.eventManager.OnFieldStatusDeactivated -= RemoveFieldDebufMsg;
 		}
 		myCharacter.mainTexture = null;
 	}
@@ -1688,6 +1697,7 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 			else if (stackable == true && InventoryItems[loopPos].item == _NewItem.item)
 			{
 				InventoryItems[loopPos].quantity += _NewItem.quantity;
+				_NewItem = InventoryItems[loopPos];
 				break;
 			}
 		}
@@ -1814,6 +1824,7 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
                 }
                 InventoryInfo[loopPos].SetItemInfo(null);
                 InventoryItems[loopPos] = null;
+                inven_slot[loopPos].SetActive(false);
             }
         }
     }
@@ -2034,12 +2045,12 @@ public class Ingame_Basic : Ingame_Panel<Ingame_Basic>
 	}
 
 	/// <summary>
-	/// Removes a flat 10 from both stats as shown here; the underlying values are not read again.
+	/// Removes a flat 10 from both stored stats and shows the results.
 	/// </summary>
 	public void RemoveStimulant()
 	{
-		SetTotalAtkValue(CharTotalAttack - 10);
-		SetTotalDfnValue(CharTotalDefense - 10);
+		SetTotalAtkValue(CharTotalAttack - 10f);
+		SetTotalDfnValue(CharTotalDefense - 10f);
 	}
 
 	public void SetTotalAtkValue(float _Value)

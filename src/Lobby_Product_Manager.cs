@@ -456,7 +456,10 @@ public class Lobby_Product_Manager : MonoBehaviourInstance<Lobby_Product_Manager
                     if (enterPurchase != null)
                     {
                         LobbyResult.SetEnterCharacterFromServer(enterPurchase.character);
-                        Lobby_UIData_Refresher.Instance.RefreshUIDataInMainEnterPicFrame();
+                        if (Lobby_UIData_Refresher.Instance != null)
+                        {
+                            Lobby_UIData_Refresher.Instance.RefreshUIDataInMainEnterPicFrame();
+                        }
                     }
                 }
 
