@@ -148,7 +148,6 @@ public class AssetBundleDownloader : SingletonMonoBehaviour<AssetBundleDownloade
         if( req.ResultState.IsOK() == true ) { // 성공
             Downloaded++;
             SingletonMonoBehaviour<AssetBundleManager>.Instance.InputLatestAssetBundle(info);
-            PlayerPrefs.SetInt(info.GetSaveName(), info.version);
 
             BlackSurvival.Model.AssetBundles.Instance.Add(info);
         }
@@ -213,11 +212,10 @@ public class AssetBundleDownloader : SingletonMonoBehaviour<AssetBundleDownloade
             var fsize = (float)totalSize / (1024.0f * 1024.0f);
             var msize = (float)this.totalSize / (1024.0f * 1024.0f);
 
-            if( MonoBehaviourInstance<SceneTitle>.Instance != null)
+            if( MonoBehaviourInstance<SceneTitle>.Instance != null) {
                 MonoBehaviourInstance<SceneTitle>.Instance.SetSubText(string.Format("{0:0.00}/{1:0.00}MB ({2}%)", fsize, msize, Mathf.FloorToInt(fsize/msize*100.0f)) );
-
-            if( MonoBehaviourInstance<SceneTitle>.Instance != null)
                 MonoBehaviourInstance<SceneTitle>.Instance.SetProgressBar(fsize/msize);
+            }
 
             // Fills free slots up to MaxConcurrentDownload from the queue.
             while(requests.Count < MaxConcurrentDownload && queue.Count > 0)
